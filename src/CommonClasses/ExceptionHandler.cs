@@ -51,6 +51,10 @@ namespace Special.CommonClasses
 			set {additional = value;}
 		}
 	}
+	/// <summary>
+	/// Represents the method that handles an exception event
+	/// </summary>
+	public delegate void ExceptionEventHandler(object sender, ExceptionEventArgs e);
 	#endregion
 
 	#region Exception Handler

@@ -50,4 +50,9 @@ namespace Special.CommonClasses.Serialization
 			get { return serializationInfo;}
 		}
 	}
+
+	/// <summary>
+	/// Represents the method that resolves an instance the deserializer cannot create itself
+	/// </summary>
+	public delegate void InstanceResolveEventHandler(object sender, InstanceResolveEventArgs e);
 }

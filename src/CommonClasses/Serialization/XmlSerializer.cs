@@ -3,11 +3,12 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
+using Special.CommonClasses.Serialization.XmlSerialization;
 
 namespace Special.CommonClasses.Serialization
 {
 	/// <summary>
-	/// Only the root entry of the collection is inspected here.
+	/// Writes the collected object graph as the XML document that XmlDocumentGenerator makes.
 	/// </summary>
 	public class XmlSerializer : SerializerBase
 	{
@@ -24,32 +25,12 @@ namespace Special.CommonClasses.Serialization
 			{
 				throw new ArgumentNullException("dataCollection");
 			}
-			XmlDocument doc = new XmlDocument();
-			// The first entry is taken as the root, so an empty collection throws.
-			ComponentSerializationData rootData = dataCollection[0];
-
-			XmlAttributes xmlAttrs = new XmlAttributes(rootData.Component.GetType());
-			XmlElementAttribute elementAttrs;
-			// The first XmlElement attribute on the root's type gives the element name. Without
-			// one, "root" is used.
-			if(xmlAttrs.XmlElements.Count > 0)
-			{
-				elementAttrs = xmlAttrs.XmlElements[0];
-			}
-			else
-			{
-				elementAttrs = new XmlElementAttribute("root", rootData.Component.GetType());
-			}
-
-			XmlElement rootNode = doc.CreateElement(elementAttrs.ElementName);
-
-			foreach(SerializationEntry entry in rootData.SerializationInfo)
-			{
-				if(!entry.ObjectType.IsValueType && entry.ObjectType != typeof(string))
-				{
-					Convertion.CanConvert(entry.Value, typeof(string));
-				}
-			}
+			// The collected data goes through the XmlSerialization classes: ComponentInfos, then the
+			// document that XmlDocumentDeserializer reads back.
+			ComponentInfoCollection componentInfos = new ComponentInfoCollection();
+			new ComponentInfoCollector().ConvertToComponentInfos(dataCollection, componentInfos);
+			XmlDocument doc = new XmlDocumentGenerator().GenerateXml(new ObjectGraphInfo(componentInfos, null));
+			doc.Save(serializationStream);
 		}
 	}
 }

@@ -24,4 +24,6 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 		public MemberInfo Member {get {return member;}}
 		public Type MemberType {get {return memberType;}}
 	}
+
+	public delegate void CollectingHandler(object sender, CollectingEventArgs e);
 }

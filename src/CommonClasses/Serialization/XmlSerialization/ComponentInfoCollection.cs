@@ -23,6 +23,8 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 		readonly ComponentInfo componentInfo;
 	}
 
+	public delegate void ComponentInfoCollectionEventHandler(object sender, ComponentInfoCollectionEventArgs e);
+
 	/// <summary>
 	/// Represents a collection of ComponentInfo instances.
 	/// </summary>

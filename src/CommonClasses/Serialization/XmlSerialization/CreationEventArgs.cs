@@ -38,5 +38,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 			set{component = value;}
 		}
 	}
+
+	public delegate void CreationEventHandler(object sender, CreationEventArgs e);
 	#endregion CreationEventArgs
 }

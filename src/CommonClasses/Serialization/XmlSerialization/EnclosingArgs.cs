@@ -37,5 +37,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 			get{return memberInfo;}
 		}
 	}
+
+	public delegate void EnclosingEventHandler(object sender, EnclosingArgs e);
 	#endregion EnclosingEventArgs
 }

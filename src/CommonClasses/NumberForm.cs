@@ -1,0 +1,7 @@
+namespace Special.CommonClasses {
+
+	public enum NumberForm {
+		Singular,
+		Plural
+	}
+}

@@ -1,0 +1,4 @@
+namespace Special.DataServices
+{
+	public delegate void NameChangedEventHandler( IFolderItem sender );
+}
