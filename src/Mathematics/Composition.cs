@@ -21,7 +21,7 @@ namespace Special.Mathematics {
 			}
 
 			coeffsMatrix = new Matrix(capacity, capacity);
-			constantColumn = new Matrix(1, capacity);
+			constantColumn = new Matrix(capacity, 1);
 		}
 
 

@@ -232,7 +232,7 @@ namespace Special.Mathematics {
 
 			// A new Values column is created on every run, so a Values reference from an earlier
 			// run is left untouched.
-			this.values = new Matrix(1, coeffsMatrix.Height).Columns[0];
+			this.values = new Matrix(coeffsMatrix.Height, 1).Columns[0];
 			this.currentReoderingRowIndex = 0;
 
 			subtrahendRowIndex = 0;

@@ -162,8 +162,13 @@ namespace Special.Mathematics
 
 			double IDataRow.this[IVariableProvider variable]
 			{
+				// Once read-only, in AcceptResult, the row gives the solved values.
 				get
 				{
+					if (this.readOnly)
+					{
+						return this.composer.solver.Values[GetVariableIndex(variable)];
+					}
 					return this.composition.CoeffsMatrix[this.currentProviderIndex, GetVariableIndex(variable)];
 				}
 				set
