@@ -51,7 +51,7 @@ namespace Special.LocalizationService {
 		}
 
 		public bool Contains(ResourceAdmin resourceAdmin) {
-			return dictionary.Contains(resourceAdmin);
+			return dictionary[resourceAdmin.ShortName] == resourceAdmin;
 		}
 
 		#region ICollection Memebers

@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.Globalization;
 using Special.CommonClasses;
+using Special.CommonClasses.TransactionServices;
 using Xunit;
 
 namespace Special.Tests
@@ -42,6 +45,112 @@ namespace Special.Tests
 		private void Reverse()
 		{
 			Array.Reverse(numbers);
+		}
+
+		[Fact]
+		public void UnicodeTellsRangesCulturesAndVowels()
+		{
+			Assert.Equal(UnicodeCharactersRange.Cyrillic, Unicode.GetCharacterRange("Привет"));
+			Assert.Equal(UnicodeCharactersRange.ASCII, Unicode.GetCharacterRange("1 Привет"));
+			Assert.Equal("ru-RU", Unicode.GetClosestCulture("Привет").Name);
+			Assert.Equal(CultureInfo.InvariantCulture, Unicode.GetClosestCulture("Hello"));
+			Assert.True(Unicode.IsOpenLetter('а'));
+			Assert.False(Unicode.IsOpenLetter('б'));
+		}
+
+		[Fact]
+		public void ExceptionHandlerRethrowsUnlessHandled()
+		{
+			ExceptionHandler handler = new ExceptionHandler();
+			InvalidOperationException error = new InvalidOperationException("x");
+			Assert.Same(error, Assert.Throws<InvalidOperationException>(() => handler.HandleException(error)));
+
+			handler.ExceptionThown += delegate(object sender, ExceptionEventArgs e) { };
+			Assert.Throws<InvalidOperationException>(() => handler.HandleException(error));
+
+			handler.ExceptionThown += delegate(object sender, ExceptionEventArgs e) { e.Handled = true; };
+			handler.HandleException(error);
+		}
+
+		private class TwoFields
+		{
+			public int Count = 0;
+			public double Weight = 0;
+		}
+
+		[Fact]
+		public void SmallHelpers()
+		{
+			Assert.Equal(10, Int.Trim(15, 10, 0));
+			Assert.False(ObjectOperations.Equals(1, 1L));
+			Assert.True(ObjectOperations.Equals(null, null));
+			Assert.True(StringOperations.IsEmpty(""));
+			Assert.False(StringOperations.IsEmpty(" "));
+			Assert.Equal(12, TypeOperations.SizeOf(typeof(TwoFields)));
+		}
+
+		private class Counter
+		{
+			public double X;
+		}
+
+		private class Add : TransactionBase
+		{
+			private Counter counter;
+			private double amount;
+
+			public Add(Counter counter, double amount)
+			{
+				this.counter = counter;
+				this.amount = amount;
+			}
+
+			public override void Execute()
+			{
+				counter.X += amount;
+			}
+
+			public override ITransaction GetAntipode()
+			{
+				return new Add(counter, -amount);
+			}
+		}
+
+		private class Multiply : TransactionBase
+		{
+			private Counter counter;
+			private double factor;
+
+			public Multiply(Counter counter, double factor)
+			{
+				this.counter = counter;
+				this.factor = factor;
+			}
+
+			public override void Execute()
+			{
+				counter.X *= factor;
+			}
+
+			public override ITransaction GetAntipode()
+			{
+				return new Multiply(counter, 1 / factor);
+			}
+		}
+
+		[Fact]
+		public void TransactionGroupIsUndoneByItsAntipode()
+		{
+			Counter counter = new Counter();
+			counter.X = 3;
+			TransactionGroup group = new TransactionGroup(new ITransaction[] { new Add(counter, 1), new Multiply(counter, 2) });
+
+			group.Execute();
+			Assert.Equal(8, counter.X);
+			group.GetAntipode().Execute();
+			Assert.Equal(3, counter.X);
+
+			Assert.Throws<ArgumentException>(() => ((IList) group.Transactions).Add("not a transaction"));
 		}
 	}
 }

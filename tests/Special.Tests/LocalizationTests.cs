@@ -1,4 +1,7 @@
 using System;
+using System.Drawing;
+using System.Globalization;
+using System.Reflection;
 using Special.LocalizationService;
 using Xunit;
 
@@ -17,6 +20,42 @@ namespace Special.Tests
 
 			ArgumentOutOfRangeException unknown = Assert.Throws<ArgumentOutOfRangeException>(() => Localization.GetString("nobody:key"));
 			Assert.StartsWith("No resource admin is registered", unknown.Message);
+
+			Assert.Throws<ArgumentOutOfRangeException>(() => Localization.SetCurrentCulture("not a culture!"));
+		}
+
+		private static ResourceAdmin NewAdmin(string shortName, bool registrate)
+		{
+			return new ResourceAdmin(shortName, Assembly.GetExecutingAssembly(), registrate, "Special.Tests.First", "Special.Tests.Second");
+		}
+
+		[Fact]
+		public void ResourceAdminSearchesItsFilesInOrder()
+		{
+			ResourceAdmin admin = NewAdmin("files", false);
+			Assert.Equal("Hello", admin.GetString("Greeting"));
+			Assert.Equal("Goodbye", admin.GetString("Farewell"));
+			Assert.Equal("from the first file", admin.GetString("Shared"));
+
+			ArgumentOutOfRangeException missing = Assert.Throws<ArgumentOutOfRangeException>(() => admin.GetString("Missing"));
+			Assert.StartsWith(Localization.ResourceManager.GetString("ResourceNotFoundException"), missing.Message);
+		}
+
+		[Fact]
+		public void RegisteredAdminServesLocalization()
+		{
+			ResourceAdmin admin = NewAdmin("registered", true);
+			Assert.True(Localization.RegisteredAdmins.Contains(admin));
+			Assert.False(Localization.RegisteredAdmins.Contains(NewAdmin("other", false)));
+			Assert.Equal("Goodbye", Localization.GetString("registered:Farewell"));
+			Assert.Equal("Hello", Localization.GetObject("registered:Greeting"));
+			Assert.Throws<ArgumentException>(() => NewAdmin("registered", true));
+
+			admin.DefaultResources.Add(typeof(Point), new Point(1, 2));
+			Localization.DefaultResources.Add(typeof(Size), new Size(3, 4));
+			Assert.Equal(new Point(1, 2), admin.GetObject("NoPoint", typeof(Point)));
+			Assert.Equal(new Size(3, 4), admin.GetObject("NoSize", typeof(Size)));
+			Assert.Throws<ArgumentOutOfRangeException>(() => admin.GetObject("Nothing", typeof(Rectangle)));
 		}
 	}
 }

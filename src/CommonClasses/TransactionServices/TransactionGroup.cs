@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Special.Collections;
 
 namespace Special.CommonClasses.TransactionServices
@@ -71,10 +72,10 @@ namespace Special.CommonClasses.TransactionServices
 		public override ITransaction GetAntipode()
 		{
 			TransactionCollection col = new TransactionCollection();
-			// Antipodes are built from the current contents, in the same order as the originals,
-			// not reversed.
+			// Antipodes are built from the current contents in reverse order, so the last
+			// transaction is undone first.
 			foreach (ITransaction tran in transactions)
-				col.Add(tran.GetAntipode());
+				((IList)col).Insert(0, tran.GetAntipode());
 			// The result is itself a group, so nested groups produce nested antipodes.
 			return new TransactionGroup(col);
 		}
