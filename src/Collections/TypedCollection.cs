@@ -40,9 +40,8 @@ namespace Special.Collections
 			object[] objects = info.GetValue ("_items", typeof(object)) as object[];
 			int count = (int)info.GetValue ("_count", typeof(object));
 
-			// Restores the items by setting the private CollectionBase field named "list".
-			FieldInfo listInfo = typeof (CollectionBase).GetField ("list", BindingFlags.Instance | BindingFlags.NonPublic);
-			listInfo.SetValue (this, new ArrayList (objects));
+			// Restores the items through InnerList, which bypasses the CollectionBase hooks.
+			InnerList.AddRange (objects);
 		}
 
 		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)

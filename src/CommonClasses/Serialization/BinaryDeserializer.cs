@@ -157,11 +157,11 @@ namespace Special.CommonClasses.Serialization {
 			int[] lengths = new int[ rank ];
 
 			// читаем lengthi
-			long totalLen = 0;
+			long totalLen = 1;
 			int i;
 			for ( i = 0; i < rank; i ++ ) {
 				lengths[ i ] = reader.ReadInt32();
-				totalLen += lengths[ i ];
+				totalLen *= lengths[ i ];
 			}
 
 			// create the array to hold the values
@@ -178,7 +178,7 @@ namespace Special.CommonClasses.Serialization {
 			long l;
 			for( l = 0; l < totalLen; l ++ ) {
 				object value = ReadMember( componentTypeCode );
-				data.References.SetValue( value, l );
+				data.References.SetValue( value, GetIndices( data.References, l ) );
 			}
 
 			return data;

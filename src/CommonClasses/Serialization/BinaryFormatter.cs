@@ -22,6 +22,7 @@ namespace Special.CommonClasses.Serialization
 		}
 		public BinaryFormatter(ITypeProvider typeProvider, ComponentSerializationType defaultSerializationType)
 		{
+			this.defaultSerializationType = defaultSerializationType;
 			this.SerializationHost = new SerializationHost(defaultSerializationType);
 			this.SerializationHost.TypeProvider = typeProvider;
 		}

@@ -134,8 +134,8 @@ namespace Special.CommonClasses.Serialization
 		}
 
 		/// <summary>
-		/// Member order is ignored. Equal counts plus every name present mean the same set, because
-		/// SerializationInfo does not allow duplicate names.
+		/// Member order is ignored. Equal counts plus every name present with the same type code mean
+		/// the same set, because SerializationInfo does not allow duplicate names.
 		/// </summary>
 		protected virtual bool CompareSerializationTables(TypeMembersTable table, SerializationInfo info)
 		{
@@ -145,7 +145,7 @@ namespace Special.CommonClasses.Serialization
 			}
 			foreach(SerializationEntry entry in info)
 			{
-				if(!table.Contains(entry.Name))
+				if(table[entry.Name] != TypeMembersTable.GetTypeCode(entry.ObjectType))
 				{
 					return false;
 				}
@@ -273,7 +273,9 @@ namespace Special.CommonClasses.Serialization
 			switch(typeCode)
 			{
 				case TypeCode.Object:
-					WriteObjectRef(data, typeCode);
+					// An untyped slot is written with the value's own type code, so a string or a
+					// boxed number stays inline and only objects are written as references.
+					WriteObjectRef(data, TypeMembersTable.GetTypeCode(data));
 					break;
 
 				case TypeCode.Empty:

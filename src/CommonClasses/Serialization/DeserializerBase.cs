@@ -175,13 +175,26 @@ namespace Special.CommonClasses.Serialization {
 					unwrapedValue = UnwrapObjectReference( value as BinaryFormatter.ObjectReference );
 				}
 				try {
-					data.Array.SetValue( unwrapedValue, i );
+					data.Array.SetValue( unwrapedValue, GetIndices( data.Array, i ) );
 				}
 				catch ( Exception e2 ) {
 					HandleException( e2 );
 				}
 				i++;
 			}
+		}
+
+		/// <summary>
+		/// Turns a flat index, counted as foreach walks an array (the last index changing
+		/// fastest), into one index per dimension: 4 in an [2,3] array gives {1, 1}.
+		/// </summary>
+		protected static int[] GetIndices( Array array, long flatIndex ) {
+			int[] indices = new int[ array.Rank ];
+			for ( int dimension = array.Rank - 1; dimension >= 0; dimension -- ) {
+				indices[ dimension ] = (int) ( flatIndex % array.GetLength( dimension ) );
+				flatIndex /= array.GetLength( dimension );
+			}
+			return indices;
 		}
 
 		public Type GetElementTypeByName( string typeName ) {

@@ -96,13 +96,11 @@ namespace Special.CommonClasses.Serialization
 
 		protected void PossibleEnqueueObject(object component, object enqueuedBy)
 		{
-			// Null, primitives, strings and enums are stored inline and never queued. Other boxed
-			// structs are queued, and equal boxes count as already seen because Hashtable compares
-			// with Equals.
+			// Null and every value whose type code is not Object (primitives, strings, enums,
+			// DateTime, decimal) are written inline and never queued. Other boxed structs are
+			// queued, and equal boxes count as already seen because Hashtable compares with Equals.
 			if (component != null && 
-				!component.GetType().IsPrimitive && 
-				!(component is string) &&
-				!component.GetType().IsEnum &&
+				TypeMembersTable.GetTypeCode(component) == TypeCode.Object &&
 				ShouldSerializeObject(component) &&
 				!collectedObjects.Contains(component))
 			{

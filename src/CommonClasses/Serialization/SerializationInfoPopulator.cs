@@ -303,7 +303,7 @@ namespace Special.CommonClasses.Serialization
 			}
 			// The serialization constructor is invoked on the already created instance rather than
 			// creating a new one.
-			serCon.Invoke (data.Component, new Object[] {(SerializationInfo)data.SerializationInfo, Context});
+			serCon.Invoke (data.Component, new Object[] {(System.Runtime.Serialization.SerializationInfo)data.SerializationInfo, Context});
 		}
 
 		protected ConstructorInfo GetSoeverDeserializationConstructor (Type componentType)
@@ -340,6 +340,6 @@ namespace Special.CommonClasses.Serialization
 		protected static readonly ConstructorInfo delegateDeserializationCtor = typeof (Delegate).GetConstructor (
 			BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[]{typeof (object), typeof (string)}, null);
 		private SerializationHost serializationHost;
-		private static Type[] argumentsOfDeserializationCtor = new Type[]{typeof (SerializationInfo), typeof (StreamingContext)};
+		private static Type[] argumentsOfDeserializationCtor = new Type[]{typeof (System.Runtime.Serialization.SerializationInfo), typeof (StreamingContext)};
 	}
 }
