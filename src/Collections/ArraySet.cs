@@ -120,8 +120,14 @@ namespace Special.Collections
 			}
 		}
 
+		/// <summary>
+		/// A value the set already holds is not added again.
+		/// </summary>
 		public void Add(object value)
 		{
+			if ( Contains(value) )
+				return;
+
 			array[count++] = value;
 			version++;
 

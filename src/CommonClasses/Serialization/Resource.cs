@@ -36,7 +36,7 @@ namespace Special.CommonClasses.Serialization
 		/// </summary>
 		public static Resource Load(ResourceReference reference, ISerializationProvider serializationProvider)
 		{
-			object resObject = reference.LoadResource(serializationProvider);
+			object resObject = reference.LoadResource(serializationProvider).ResourceObject;
 			return new Resource(reference.ResourceName, resObject);
 		}
 		private string name;
