@@ -35,14 +35,17 @@ namespace Special.CommonClasses.Serialization.XmlSerialization {
 
 			ObjectEntryInfo objectEntry = null;
 			foreach ( string memberName in walker ) {
+				// a value entry can only be the last element of the path
+				if ( currentInfo == null ) {
+					return null;
+				}
 				objectEntry = currentInfo.GetObjectEntry( memberName );
 
 				ReferenceEntryInfo referenceEntryInfo = objectEntry as ReferenceEntryInfo;
 				if ( referenceEntryInfo == null ) {
-					return null;
+					currentInfo = null;
 				}
-
-				if ( referenceEntryInfo.ComponentInfo != null ) {
+				else if ( referenceEntryInfo.ComponentInfo != null ) {
 					currentInfo = referenceEntryInfo.ComponentInfo;
 				}
 				else {
@@ -54,7 +57,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization {
 		}
 
 		public static object GetValueByPath( ComponentInfo componentInfo, string path, bool throwExcptn ) {
-			ValueEntryInfo entryInfo = (ValueEntryInfo) GetObjectEntryInfo( componentInfo, path );
+			ValueEntryInfo entryInfo = GetObjectEntryInfo( componentInfo, path ) as ValueEntryInfo;
 
 			if ( entryInfo != null ) {
 				return entryInfo.Value;
@@ -77,7 +80,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization {
 			object[] ctorArgs = new object[ ctorArgPaths.Length ];
 			int i = 0;
 			foreach ( string ctorArgPath in ctorArgPaths ) {
-				ValueEntryInfo valueEntry = (ValueEntryInfo) GetObjectEntryInfo( componentInfo, ctorArgPath );
+				ValueEntryInfo valueEntry = GetObjectEntryInfo( componentInfo, ctorArgPath ) as ValueEntryInfo;
 				if ( valueEntry != null ) {
 					ctorArgs[ i ] = valueEntry.Value;
 				}
