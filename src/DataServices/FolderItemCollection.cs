@@ -121,11 +121,12 @@ namespace Special.DataServices
 			SuppressChangedEvent();
 			OnAdding(folderItem);
 			// A unique item is first taken out of its previous folder, so it is never listed in
-			// two folders at once.
+			// two folders at once. An item whose Folder is already this one was moved by its
+			// Folder setter, which has taken it out.
 			if (folderItem is IUniqueFolderItem && ownerFolder != null)
 			{
 				IUniqueFolderItem uniqueItem = folderItem as IUniqueFolderItem;
-				if (uniqueItem.Folder != null)
+				if (uniqueItem.Folder != null && uniqueItem.Folder != ownerFolder)
 				{
 					uniqueItem.Folder.Items.Remove(folderItem);
 				}
@@ -272,9 +273,22 @@ namespace Special.DataServices
 			return false;
 		}
 
+		/// <summary>
+		/// An insertion sort, which is stable: items of equal priority keep the order in which
+		/// they were added or inserted.
+		/// </summary>
 		protected void Sort()
 		{
-			InnerList.Sort(priorityComparer);
+			for (int i = 1; i < InnerList.Count; i++)
+			{
+				object item = InnerList[i];
+				int j = i;
+				for (; j > 0 && priorityComparer.Compare(InnerList[j - 1], item) > 0; j--)
+				{
+					InnerList[j] = InnerList[j - 1];
+				}
+				InnerList[j] = item;
+			}
 			OnChanged();
 		}
 		/// <summary>

@@ -16,7 +16,8 @@ namespace Special.DataServices
 			{
 				return 0;
 			}
-			// Lower Priority sorts first: priority 1 comes before 5. Non-items compare as equal.
+			// Lower Priority sorts first: priority 1 comes before 5. Equal priorities and non-items
+			// compare as equal.
 			if (item1.Priority < item2.Priority)
 			{
 				return -1;
@@ -25,7 +26,7 @@ namespace Special.DataServices
 			{
 				return 1;
 			}
-			return -1;
+			return 0;
 		}
 	}
 }

@@ -37,6 +37,10 @@ namespace Special.DataServices
 		/// entry.
 		/// </summary>
 		private Hashtable	properties = new Hashtable( );
+		/// <summary>
+		/// The entry that AddProperty is adding, while its info is being constructed.
+		/// </summary>
+		private Property	addingProperty;
 
 		#endregion
 
@@ -80,19 +84,26 @@ namespace Special.DataServices
 				throw new ArgumentNullException( "description" );
 			}
 
-			// The ProvidedPropertyInfo constructor calls back into CanReadProperty and
-			// CanWriteProperty with the new info before this entry is stored. GetProperty cannot
-			// yet find it and throws MissingMemberException, so AddProperty fails as written.
-			ProvidedPropertyInfo info = new ProvidedPropertyInfo( this, declaringType, description.Type, description.Name, description.Attributes );
-
 			Property property = new Property( );
-			property.info			= info;
 			property.description	= description;
 			property.value			= value;
 
+			// The ProvidedPropertyInfo constructor calls back into CanReadProperty and
+			// CanWriteProperty with the new info before this entry is stored, so GetProperty
+			// answers for it from addingProperty until then.
+			addingProperty = property;
+			try
+			{
+				property.info = new ProvidedPropertyInfo( this, declaringType, description.Type, description.Name, description.Attributes );
+			}
+			finally
+			{
+				addingProperty = null;
+			}
+
 			// Hashtable.Add throws on a duplicate key. Because each call creates a new info key,
 			// two properties with the same name are not rejected here.
-			properties.Add( info, property );
+			properties.Add( property.info, property );
 		}
 
 		/// <summary>
@@ -163,6 +174,10 @@ namespace Special.DataServices
 
 			Property property = properties[propertyInfo] as Property;
 
+			if( property == null && addingProperty != null )
+			{
+				return addingProperty;
+			}
 			if( property == null )
 			{
 				// Thrown for any PropertyInfo this collection did not create, including ordinary

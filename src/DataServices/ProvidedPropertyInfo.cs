@@ -75,10 +75,10 @@ namespace Special.DataServices
 			{
 				throw new ArgumentNullException( "valueProvider" );
 			}
-			// The provider is asked about this property before the base constructor has finished
-			// running and before valueProvider is assigned. A provider that needs to have the info
-			// already registered cannot answer at this point. If it can neither read nor write,
-			// the property is rejected.
+			// The provider is asked about this property before valueProvider is assigned, so a
+			// provider that registers the info must answer for it before storing it (as
+			// ProvidedProperties.AddProperty does). If it can neither read nor write, the property
+			// is rejected.
 			if( !valueProvider.CanReadProperty( this ) && !valueProvider.CanWriteProperty( this ) )
 			{
 				throw new ArgumentException( "property cannot be both not writable and not readable", "valueProvider" );

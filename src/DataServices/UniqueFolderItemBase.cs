@@ -63,11 +63,12 @@ namespace Special.DataServices
 
 		/// <summary>
 		/// Detaches from the old folder before the field changes, so the removal runs while the
-		/// item still reports its old folder.
+		/// item still reports its old folder. When the new folder's collection moves the item, it
+		/// has already taken it out of the old one.
 		/// </summary>
 		private void OnFolderChangingPrivate(Folder newFolder)
 		{
-			if (folder != null)
+			if (folder != null && folder.Items.Contains(this))
 			{
 				folder.Items.Remove(this);
 			}

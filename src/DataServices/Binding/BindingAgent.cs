@@ -117,7 +117,9 @@ namespace Special.DataServices.Binding
         private void UnsubscribeFromChangeEvent(object target, string propertyName)
         {
             EventInfo eventInfo = TypeServices.GetEvent( target, GetOnChangeEventName( propertyName ), binding.context );
-            if(eventInfo != null)
+            // Only EventHandler events were subscribed, so an event of another type is left
+            // alone; the finalizer of a binding whose constructor refused one comes here too.
+            if(eventInfo != null && eventInfo.EventHandlerType == typeof( EventHandler ))
             {
                 if((eventInfo as RuntimeEventInfo) != null)
                 {
