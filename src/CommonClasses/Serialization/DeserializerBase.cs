@@ -186,7 +186,7 @@ namespace Special.CommonClasses.Serialization {
 
 		/// <summary>
 		/// Turns a flat index, counted as foreach walks an array (the last index changing
-		/// fastest), into one index per dimension: 4 in an [2,3] array gives {1, 1}.
+		/// fastest), into one index per dimension: 4 in a [2,3] array gives {1, 1}.
 		/// </summary>
 		protected static int[] GetIndices( Array array, long flatIndex ) {
 			int[] indices = new int[ array.Rank ];
