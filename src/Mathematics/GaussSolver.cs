@@ -95,13 +95,20 @@ namespace Special.Mathematics {
 		}
 
 		/// <summary>
-		/// Synchronous run. An exception for a singular matrix propagates to the caller.
+		/// Synchronous run. An exception for a singular matrix aborts the run and propagates to the
+		/// caller.
 		/// </summary>
 		public void Evaluate() {
 			IEvaluationStepper evaluationStepper = EvaluateAsync(); 
 
-			while (!evaluationStepper.IsDone) {
-				evaluationStepper.NextStep();
+			try {
+				while (!evaluationStepper.IsDone) {
+					evaluationStepper.NextStep();
+				}
+			}
+			catch {
+				evaluationStepper.Abort();
+				throw;
 			}
 		}
 
@@ -163,7 +170,7 @@ namespace Special.Mathematics {
 		#region Auxilary Functions
 
 		private void AssertNumbersColumn(IColumn column) {
-			if (column != null && coeffsMatrix.Height != column.Height) {
+			if (column != null && coeffsMatrix != null && coeffsMatrix.Height != column.Height) {
 				throw new ArithmeticException(
 					"Number of rows in CoeffsMatrix & NumbersColumn should be equal"
 				);
@@ -267,7 +274,7 @@ namespace Special.Mathematics {
 
 		/// <summary>
 		/// When every candidate is zero, the row stays where it is, and the zero pivot is caught in
-		/// the direct pass.
+		/// the direct pass. The direct pass calls it again for a pivot that elimination made zero.
 		/// </summary>
 		private int GetAppropriateRowIndex(int column) {
 			int index = column;
@@ -290,6 +297,15 @@ namespace Special.Mathematics {
 
 			double mult;
 			IRow subtrahendRow = coeffsMatrix.Rows[subtrahendRowIndex];
+
+			// Elimination can leave a zero pivot: a lower row with a non-zero entry is swapped up.
+			int i = GetAppropriateRowIndex(subtrahendRowIndex);
+			if (subtrahendRowIndex != i) {
+				coeffsMatrix.Modifier.SwapRows(subtrahendRowIndex, i);
+				double constant = constantColumn[subtrahendRowIndex];
+				((IVector)constantColumn)[subtrahendRowIndex] = constantColumn[i];
+				((IVector)constantColumn)[i] = constant;
+			}
 
 			// This throws and leaves currentPass as it is, so Buzy stays true until the stepper's
 			// Abort is called.

@@ -54,9 +54,9 @@ namespace Special.Mathematics
 
 		public void Evaluate()
 		{
-			// The solver is rebuilt along with a new composition; otherwise the same solver runs
-			// again on the refilled one.
-			if (composition == null || composition.Capacity != variableProviders.Count)
+			// The solver is rebuilt along with a new composition, or when it was not made for the
+			// current one; otherwise the same solver runs again on the refilled one.
+			if (solver == null || solver.CoeffsMatrix != composition.CoeffsMatrix || composition.Capacity != variableProviders.Count)
 			{
 				solver = new GaussSolver(this.Compose());
 			}
@@ -104,13 +104,10 @@ namespace Special.Mathematics
 				}
 				set
 				{
-					if (this.composition != value)
-					{
-						this.composition = value;
-						// The variable-to-index cache belongs to one composition and is dropped
-						// with it.
-						this.variableToIndex = new Hashtable(this.composition.Capacity);
-					}
+					this.composition = value;
+					// The variable-to-index cache belongs to one Compose run and is dropped with
+					// it, since providers may have been replaced or reordered since.
+					this.variableToIndex = new Hashtable(this.composition.Capacity);
 				}
 			}
 

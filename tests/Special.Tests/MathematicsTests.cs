@@ -40,6 +40,11 @@ namespace Special.Tests
 			ArgumentException e = Assert.Throws<ArgumentException>(
 				() => SolverFor(new double[,] { { 1, 2 }, { 2, 4 } }, new double[,] { { 1 }, { 2 } }).Evaluate());
 			Assert.Equal("coefficient matrix is singular", e.Message);
+
+			// Elimination leaves a zero on the second diagonal place: a lower row is swapped up.
+			GaussSolver zeroPivot = SolverFor(new double[,] { { 1, 1, 1 }, { 1, 1, 2 }, { 1, 2, 1 } }, new double[,] { { 6 }, { 9 }, { 8 } });
+			zeroPivot.Evaluate();
+			AssertValues(zeroPivot.Values, 1, 2, 3);
 		}
 
 		[Fact]
@@ -72,6 +77,10 @@ namespace Special.Tests
 			Assert.True(solver.Buzy);
 
 			stepper.Abort();
+			Assert.False(solver.Buzy);
+
+			// The synchronous run aborts by itself before the exception reaches the caller.
+			Assert.Throws<ArgumentException>(() => solver.Evaluate());
 			Assert.False(solver.Buzy);
 		}
 
@@ -127,6 +136,42 @@ namespace Special.Tests
 
 			y.WriteInAccept = true;
 			Assert.Throws<NotSupportedException>(() => composer.Evaluate());
+		}
+
+		[Fact]
+		public void LinearComposerFollowsItsProviders()
+		{
+			Unknown x = new Unknown();
+			Unknown y = new Unknown();
+			x.Coefficients[x] = 1.0;
+			x.Coefficients[y] = 1.0;
+			x.Constant = 3;
+			y.Coefficients[x] = 1.0;
+			y.Coefficients[y] = -1.0;
+			y.Constant = 1;
+			LinearComposer composer = new LinearComposer();
+			composer.Variables.Add(x);
+			composer.Variables.Add(y);
+
+			// Compose before the first Evaluate.
+			composer.Compose();
+			composer.Evaluate();
+			Assert.Equal(2, x.Result, 9);
+
+			// The same count with another provider: y moves to row 0 and z takes row 1.
+			Unknown z = new Unknown();
+			y.Coefficients.Clear();
+			y.Coefficients[y] = 1.0;
+			y.Coefficients[z] = 1.0;
+			y.Constant = 5;
+			z.Coefficients[y] = 1.0;
+			z.Coefficients[z] = -1.0;
+			z.Constant = 1;
+			composer.Variables.Remove(x);
+			composer.Variables.Add(z);
+			composer.Evaluate();
+			Assert.Equal(3, y.Result, 9);
+			Assert.Equal(2, z.Result, 9);
 		}
 
 		[Fact]
