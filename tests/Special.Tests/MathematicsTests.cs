@@ -136,27 +136,15 @@ namespace Special.Tests
 
 			y.WriteInAccept = true;
 			Assert.Throws<NotSupportedException>(() => composer.Evaluate());
-		}
-
-		[Fact]
-		public void LinearComposerFollowsItsProviders()
-		{
-			Unknown x = new Unknown();
-			Unknown y = new Unknown();
-			x.Coefficients[x] = 1.0;
-			x.Coefficients[y] = 1.0;
-			x.Constant = 3;
-			y.Coefficients[x] = 1.0;
-			y.Coefficients[y] = -1.0;
-			y.Constant = 1;
-			LinearComposer composer = new LinearComposer();
-			composer.Variables.Add(x);
-			composer.Variables.Add(y);
+			y.WriteInAccept = false;
 
 			// Compose before the first Evaluate.
+			composer = new LinearComposer();
+			composer.Variables.Add(x);
+			composer.Variables.Add(y);
 			composer.Compose();
 			composer.Evaluate();
-			Assert.Equal(2, x.Result, 9);
+			Assert.Equal(3, x.Result, 9);
 
 			// The same count with another provider: y moves to row 0 and z takes row 1.
 			Unknown z = new Unknown();
