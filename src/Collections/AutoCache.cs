@@ -40,12 +40,13 @@ namespace Special.Collections
 
 		/// <summary>
 		/// Runs on a thread-pool thread. The timer is off during the sweep, so ticks cannot
-		/// overlap.
+		/// overlap. A tick that waited while SweepEnabled was turned off does nothing.
 		/// </summary>
 		private void timer_Elapsed (object sender, System.Timers.ElapsedEventArgs e)
 		{
 			lock (this)
 			{
+				if (!timer.Enabled) return;
 				timer.Enabled = false;
 				RemoveDeadObjects ();
 				timer.Enabled = true;

@@ -31,14 +31,16 @@ namespace Special.Collections
 		public void RemoveByKey (object key)
 		{
 			// The value must be read before the forward entry is removed, because it is the
-			// backward key.
-			backward.Remove (forward [key]);
+			// backward key. An absent key is ignored.
+			if ( forward.Contains (key) )
+				backward.Remove (forward [key]);
 			forward.Remove (key);
 		}
 
 		public void RemoveByValue (object value)
 		{
-			forward.Remove (backward [value]);
+			if ( backward.Contains (value) )
+				forward.Remove (backward [value]);
 			backward.Remove (value);
 		}
 
@@ -49,8 +51,15 @@ namespace Special.Collections
 		public void Add (object key, object value)
 		{
 			// Keys and values share one space: a key may not already be a value, nor a value a
-			// key. This lets the indexer and Remove accept either side. Hashtable.Add rejects
-			// duplicate keys and values.
+			// key. This lets the indexer and Remove accept either side. A value is checked before
+			// the forward add, and Hashtable.Add rejects duplicate keys.
+			if ( backward.Contains (value) )
+			{
+				throw new ArgumentException (
+					"cannot add pair - given value already presented" +
+					" in this bijection",
+					"value");
+			}
 			if ( backward.Contains (key) )
 			{
 				throw new ArgumentException (
@@ -159,6 +168,9 @@ namespace Special.Collections
 				{
 					object oldElement = forward [pairElement];
 
+					// A value that another key maps to is refused before anything changes.
+					if ( backward.Contains (value) && ! pairElement.Equals (backward [value]) )
+						throw new ArgumentException ("given value already presented in this bijection", "value");
 					forward [pairElement] = value;
 					backward.Remove (oldElement);
 					backward.Add (value, pairElement);
@@ -167,6 +179,8 @@ namespace Special.Collections
 				{
 					object oldElement = backward [pairElement];
 
+					if ( forward.Contains (value) && ! pairElement.Equals (forward [value]) )
+						throw new ArgumentException ("given key already presented in this bijection", "value");
 					backward [pairElement] = value;
 					forward.Remove (oldElement);
 					forward.Add (value, pairElement);

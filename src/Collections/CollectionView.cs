@@ -197,6 +197,10 @@ namespace Special.Collections
 
 		int IList.IndexOf (object value)
 		{
+			// A hidden item has no view index.
+			if ( ! collection.Contains (value) || ! IsItemVisible (value) )
+				return -1;
+
 			return GetRelativeIndex (collection.IndexOf (value));
 		}
 
@@ -207,9 +211,12 @@ namespace Special.Collections
 			return List.IndexOf (value);
 		}
 
+		/// <summary>
+		/// Inserting at the view's count appends to the list.
+		/// </summary>
 		void IList.Insert (int index, object value)
 		{
-			collection.Insert (GetRealIndex (index), value);
+			collection.Insert (index == Count ? collection.Count : GetRealIndex (index), value);
 		}
 
 		/// <summary>

@@ -35,7 +35,7 @@ namespace Special.Collections
 			InnerList.AddRange (collection);
 		}
 
-		private TypedCollection (SerializationInfo info, StreamingContext context) : this()
+		protected TypedCollection (SerializationInfo info, StreamingContext context) : this()
 		{
 			object[] objects = info.GetValue ("_items", typeof(object)) as object[];
 			int count = (int)info.GetValue ("_count", typeof(object));

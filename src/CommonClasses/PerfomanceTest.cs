@@ -115,92 +115,99 @@ namespace Special.CommonClasses
 		{
 			if (this.testInProcess) throw new InvalidOperationException("Test is already processing.");
 			this.testInProcess = true;
-			PerfomanceTestReport result = new PerfomanceTestReport(reportTitle);
-
-			ThreadStart emptyMethod = new ThreadStart(this.EmptyMethod);
-			ThreadStart staticEmptyMethod = new ThreadStart(StaticEmptyMethod);
-
-			// One call each before timing keeps first-call JIT cost out of the baselines.
-			emptyMethod.DynamicInvoke(null);
-			staticEmptyMethod.DynamicInvoke(null);
-			
-			for (int i = 0; i < this.testLaps; i++)
+			// The flag is reset however the run ends, so a delegate that throws does not block
+			// later runs.
+			try
 			{
-				TimeCounter counter = new TimeCounter();
+				PerfomanceTestReport result = new PerfomanceTestReport(reportTitle);
+
+				ThreadStart emptyMethod = new ThreadStart(this.EmptyMethod);
+				ThreadStart staticEmptyMethod = new ThreadStart(StaticEmptyMethod);
+
+				// One call each before timing keeps first-call JIT cost out of the baselines.
+				emptyMethod.DynamicInvoke(null);
+				staticEmptyMethod.DynamicInvoke(null);
 			
-				Int32 capacity;
-
-				// EmptyMethod test
-				counter.Start();
-
-				for (capacity = 0; capacity < this.testLoops; capacity++)
+				for (int i = 0; i < this.testLaps; i++)
 				{
-					emptyMethod.DynamicInvoke((System.Object[])null);
-				}
+					TimeCounter counter = new TimeCounter();
+			
+					Int32 capacity;
 
-				counter.Stop();
-
-				// Baselines are measured again on every lap.
-				double emptyMethodTime = counter.ElapsedTime;
-
-
-				counter.Start();
-
-				// StaticEmptyMethod test
-				for (capacity = 0; capacity < this.testLoops; capacity++)
-				{
-					staticEmptyMethod.DynamicInvoke((System.Object[])null);
-				}
-
-				counter.Stop();
-
-				double staticMethodTime = counter.ElapsedTime;
-
-
-				foreach(Delegate method in this.delegates)
-				{
-					DateTime startTime = DateTime.Now;
+					// EmptyMethod test
 					counter.Start();
 
-					// method test
 					for (capacity = 0; capacity < this.testLoops; capacity++)
 					{
-						method.DynamicInvoke((System.Object[])null);
+						emptyMethod.DynamicInvoke((System.Object[])null);
 					}
 
 					counter.Stop();
 
-					string methodName = method.Method.Name;
+					// Baselines are measured again on every lap.
+					double emptyMethodTime = counter.ElapsedTime;
 
-					if (this.testLaps > 1)
+
+					counter.Start();
+
+					// StaticEmptyMethod test
+					for (capacity = 0; capacity < this.testLoops; capacity++)
 					{
-						// Lap numbers start at 0.
-						methodName = String.Format("{0} (lap {1})", methodName, i);
+						staticEmptyMethod.DynamicInvoke((System.Object[])null);
 					}
 
-					double totalTime;
+					counter.Stop();
 
-					// Static delegates subtract the static baseline and instance ones the instance
-					// baseline; 0.5 measured minus a 0.2 baseline gives 0.3.
-					if (method.Target == null)
+					double staticMethodTime = counter.ElapsedTime;
+
+
+					foreach(Delegate method in this.delegates)
 					{
-						totalTime = counter.ElapsedTime - staticMethodTime;
-					}
-					else
-					{
-						totalTime = counter.ElapsedTime - emptyMethodTime;
-					}
+						DateTime startTime = DateTime.Now;
+						counter.Start();
 
-					// Noise can make the difference negative, which PerfTestEntry rejects.
-					if (totalTime < 0) totalTime = 0;
+						// method test
+						for (capacity = 0; capacity < this.testLoops; capacity++)
+						{
+							method.DynamicInvoke((System.Object[])null);
+						}
 
-					result.TestEntries.Add( new PerfTestEntry(methodName, startTime, totalTime) );
+						counter.Stop();
+
+						string methodName = method.Method.Name;
+
+						if (this.testLaps > 1)
+						{
+							// Lap numbers start at 0.
+							methodName = String.Format("{0} (lap {1})", methodName, i);
+						}
+
+						double totalTime;
+
+						// Static delegates subtract the static baseline and instance ones the instance
+						// baseline; 0.5 measured minus a 0.2 baseline gives 0.3.
+						if (method.Target == null)
+						{
+							totalTime = counter.ElapsedTime - staticMethodTime;
+						}
+						else
+						{
+							totalTime = counter.ElapsedTime - emptyMethodTime;
+						}
+
+						// Noise can make the difference negative, which PerfTestEntry rejects.
+						if (totalTime < 0) totalTime = 0;
+
+						result.TestEntries.Add( new PerfTestEntry(methodName, startTime, totalTime) );
+					}
 				}
+
+				return result;
 			}
-
-			this.testInProcess = false;
-
-			return result;
+			finally
+			{
+				this.testInProcess = false;
+			}
 		}
 
 		void EmptyMethod()

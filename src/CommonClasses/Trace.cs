@@ -19,6 +19,8 @@ namespace Special.CommonClasses
 			{
 				StackFrame frame = new StackFrame(i);
 				MethodBase method = frame.GetMethod();
+				// Past the bottom of the call stack there is no method.
+				if (method == null) break;
 
 				Console.WriteLine("{0}.{1}", method.DeclaringType.FullName, method.Name);
 			}

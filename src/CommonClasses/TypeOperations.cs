@@ -35,7 +35,7 @@ namespace Special.CommonClasses
 			Type ancestorType = type;
 			// Walks the base types because private fields of ancestors are not returned for the
 			// derived type.
-			while( ancestorType != typeof(object) )
+			while( ancestorType != null && ancestorType != typeof(object) )
 			{
 				foreach(FieldInfo aField in ancestorType.GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
 				{

@@ -50,7 +50,7 @@ namespace Special.CommonClasses {
 		/// </summary>
 		public static UnicodeCharactersRange GetCharacterRange(char symbol) {
 
-			if (symbol >= '\u0000' && symbol <= '\u007a') {
+			if (symbol >= '\u0000' && symbol <= '\u007f') {
 				return UnicodeCharactersRange.ASCII;
 			}
 

@@ -63,7 +63,7 @@ namespace Special.LocalizationService {
 		}
 
 		public void CopyTo(Array array, int index) {
-			dictionary.CopyTo(array, index);
+			dictionary.Values.CopyTo(array, index);
 		}
 
 		public object SyncRoot {

@@ -24,10 +24,24 @@ namespace Special.Tests
 
 			Assert.Throws<ArgumentException>(() => bijection.Add(2, "c"));
 
+			// A value that another key maps to is refused and both sides stay as they were.
+			bijection.Add("c", 3);
+			Assert.Throws<ArgumentException>(() => bijection.Add("d", 2));
+			Assert.False(bijection.ContainsKey("d"));
+			Assert.Throws<ArgumentException>(() => bijection["c"] = 2);
+			Assert.Equal(3, bijection["c"]);
+			Assert.Equal("c", bijection[3]);
+			Assert.Throws<ArgumentException>(() => bijection[3] = "b");
+			Assert.Equal("c", bijection[3]);
+			Assert.Equal(2, bijection["b"]);
+			bijection.RemoveByKey("c");
+
 			bijection.RemoveByValue(2);
 			Assert.False(bijection.ContainsKey("b"));
 			Assert.False(bijection.ContainsValue(2));
 			Assert.Equal(0, bijection.Count);
+			bijection.RemoveByKey("absent");
+			bijection.RemoveByValue("absent");
 		}
 
 		[Fact]
@@ -193,6 +207,9 @@ namespace Special.Tests
 			Assert.Equal(4, view[1]);
 			Assert.Equal(2, view.IndexOf(6));
 			Assert.False(view.Contains(3));
+			Assert.Equal(-1, view.IndexOf(3));
+			view.Insert(3, 8);
+			Assert.Equal(8, numbers[5]);
 			view.Clear();
 			Assert.Equal(new object[] { 1, 3 }, numbers.ToArray());
 		}

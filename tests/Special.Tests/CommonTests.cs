@@ -33,6 +33,17 @@ namespace Special.Tests
 			Assert.True(report.TestEntries[0].ElapsedTime >= 0 && report.TestEntries[1].ElapsedTime >= 0);
 			Assert.Contains("Sort", report.GetFormattedString());
 			Assert.Contains("Reverse", report.GetFormattedString());
+
+			// A delegate that throws ends the run, and the next one may start.
+			PerfomanceTest failing = new PerfomanceTest("Fail", new Action(Fail));
+			Assert.ThrowsAny<Exception>(() => failing.RunTest());
+			Assert.False(failing.TestInProcess);
+			failing.TestLoops = 1;
+		}
+
+		private void Fail()
+		{
+			throw new InvalidOperationException();
 		}
 
 		private int[] numbers = { 3, 1, 2 };

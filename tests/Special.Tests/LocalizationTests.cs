@@ -47,6 +47,9 @@ namespace Special.Tests
 			ResourceAdmin admin = NewAdmin("registered", true);
 			Assert.True(Localization.RegisteredAdmins.Contains(admin));
 			Assert.False(Localization.RegisteredAdmins.Contains(NewAdmin("other", false)));
+			ResourceAdmin[] admins = new ResourceAdmin[Localization.RegisteredAdmins.Count];
+			Localization.RegisteredAdmins.CopyTo(admins, 0);
+			Assert.Contains(admin, admins);
 			Assert.Equal("Goodbye", Localization.GetString("registered:Farewell"));
 			Assert.Equal("Hello", Localization.GetObject("registered:Greeting"));
 			Assert.Throws<ArgumentException>(() => NewAdmin("registered", true));
