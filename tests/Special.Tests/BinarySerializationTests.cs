@@ -122,6 +122,12 @@ namespace Special.Tests
 			public int Level { get; set; }
 			public string Hidden { get { return hidden; } }
 
+			public string this[int index]
+			{
+				get { return Title; }
+				set { }
+			}
+
 			public void Hide(string value)
 			{
 				hidden = value;
@@ -207,6 +213,41 @@ namespace Special.Tests
 
 			Assert.Equal(ComponentSerializationType.ByProperties,
 				new BinaryFormatter(null, ComponentSerializationType.ByProperties).DefaultSerializationType);
+			Assert.Equal("t", ((Settings) RoundTrip(new BinaryFormatter((SerializationHost) null), settings)).Title);
+		}
+
+		[Fact]
+		public void SerializationPartsKeepTheirRules()
+		{
+			// A repeated name in a member list counts once.
+			SerializationTypeInfo repeated = new SerializationTypeInfo(typeof(Account), ComponentSerializationType.ByFields, new string[] { "Secret", "Secret", "Rank" });
+			Assert.False(repeated.ShouldSerializeMember("Rank"));
+			Assert.True(repeated.ShouldSerializeMember("Name"));
+
+			// A single by-properties component is populated through its properties.
+			SerializationHost host = new SerializationHost();
+			host.ComponentTypes.Add(typeof(Labelled), ComponentSerializationType.ByProperties);
+			Special.CommonClasses.Serialization.SerializationInfo info = new Special.CommonClasses.Serialization.SerializationInfo(typeof(Labelled), new FormatterConverter());
+			info.AddValue("Text", "t");
+			Labelled labelled = new Labelled();
+			new SerializationInfoPopulator(host).PopulateComponent(new ComponentSerializationData(labelled, info));
+			Assert.Equal("t", labelled.Text);
+
+			// Replacing an entry by index moves the component lookup with it.
+			SerializationDataCollection collection = new SerializationDataCollection();
+			collection.Add(new ComponentSerializationData(info));
+			collection[0] = new ComponentSerializationData(labelled);
+			Assert.False(collection.Contains((object) info));
+			Assert.True(collection.Contains((object) labelled));
+
+			DefaultTypeProvider types = DefaultTypeProvider.Instance;
+			Assert.Equal(typeof(System.Collections.Generic.List<int>), types.GetType(types.GetTypeName(typeof(System.Collections.Generic.List<int>))));
+		}
+
+		[Serializable]
+		public class Labelled
+		{
+			public string Text { get; set; }
 		}
 
 		[Fact]
@@ -239,13 +280,13 @@ namespace Special.Tests
 			public void GetObjectData(object obj, System.Runtime.Serialization.SerializationInfo info, StreamingContext context)
 			{
 				Written++;
-				info.AddValue("tenths", ((Celsius) obj).Degrees * 10);
+				info.AddValue("Degrees", ((Celsius) obj).Degrees * 10);
 			}
 
 			public object SetObjectData(object obj, System.Runtime.Serialization.SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
 			{
 				Read++;
-				((Celsius) obj).Degrees = info.GetDouble("tenths") / 10;
+				((Celsius) obj).Degrees = info.GetDouble("Degrees") / 10;
 				return obj;
 			}
 		}

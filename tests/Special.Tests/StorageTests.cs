@@ -38,6 +38,12 @@ namespace Special.Tests
 			storage.PutResource(new Resource("greeting", "hi"), new BinaryFormatter());
 			Assert.Equal("hi", storage.GetResource("greeting", new BinaryFormatter()).ResourceObject);
 			Assert.Throws<ArgumentException>(() => storage.GetResource("unknown", new BinaryFormatter()));
+
+			// A file that holds data it cannot read is not overwritten.
+			string notes = Path.Combine(folder, "notes.txt");
+			File.WriteAllText(notes, "notes");
+			Assert.ThrowsAny<Exception>(() => new FileDataStorage(notes).PutResource(new Resource("late", 1), new BinaryFormatter()));
+			Assert.Equal("notes", File.ReadAllText(notes));
 		}
 
 		[Fact]

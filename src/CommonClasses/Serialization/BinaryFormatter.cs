@@ -76,8 +76,8 @@ namespace Special.CommonClasses.Serialization
 			set
 			{
 				// Assigning the same instance again does nothing, so the existing serializer and
-				// deserializer are kept.
-				if(serializationHost != value)
+				// deserializer are kept. Null, from the constructor too, builds them on a default host.
+				if(serializationHost != value || binarySerializer == null)
 				{
 					serializationHost = value;
 					OnSerializationHostChanged();

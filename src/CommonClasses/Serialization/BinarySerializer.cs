@@ -330,7 +330,7 @@ namespace Special.CommonClasses.Serialization
 					break;
 				//special, for object as type typecode
 				default:
-					WriteObjectRef(data, typeCode);
+					WriteObjectRef(data, TypeCode.Object);
 					break;
 			}
 		}

@@ -37,7 +37,7 @@ namespace Special.CommonClasses.Serialization
 				string typeName;
 				string assemblyName = GetAssemblyName(name, out typeName);
 				type = GetAssembly(assemblyName).GetType(typeName);
-				typeNameToType.Add(name, type);
+				typeNameToType[name] = type;
 			}
 			return type;
 		}
@@ -77,9 +77,9 @@ namespace Special.CommonClasses.Serialization
 
 		protected string GetAssemblyName(string fullTypeName, out string typeName)
 		{
-			// Splits at the first comma: "Ns.T, Asm, Culture=neutral" gives typeName "Ns.T" and
-			// the assembly name "Asm".
-			int parserPosition = fullTypeName.IndexOf(",");
+			// Splits at the first comma after any type arguments: "Ns.T, Asm, Culture=neutral"
+			// gives typeName "Ns.T" and the assembly name "Asm".
+			int parserPosition = fullTypeName.IndexOf(",", Math.Max(fullTypeName.LastIndexOf("]"), 0));
 			if (parserPosition == -1)
 			{
 				throw new ArgumentException(string.Format("Unknown type name '{0}'", fullTypeName));

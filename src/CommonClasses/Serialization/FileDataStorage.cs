@@ -44,7 +44,7 @@ namespace Special.CommonClasses.Serialization
 			FileStream stream = null;
 			try
 			{
-				stream = new FileStream(path, FileMode.Open);
+				stream = new FileStream(path, FileMode.Open, FileAccess.Read);
 				resCollection = serializationProvider.Deserialize(stream) as FileResourceCollection;
 			}
 			catch(Exception exception)
@@ -111,9 +111,9 @@ namespace Special.CommonClasses.Serialization
 		}
 		public void PutResource(Resource resource, ISerializationProvider serializationProvider)
 		{
-			// A file that cannot be read is treated as holding no resources, and is then rewritten
-			// with only this one.
-			FileResourceCollection resources = LoadResourceCollection(serializationProvider, false);
+			// An empty or missing file holds no resources. A file with data that cannot be read
+			// throws, so it is never rewritten with only this one.
+			FileResourceCollection resources = LoadResourceCollection(serializationProvider, File.Exists(path) && new FileInfo(path).Length > 0);
 			if(resources == null)
 			{
 				resources = new FileResourceCollection();

@@ -18,7 +18,7 @@ namespace Special.CommonClasses.Serialization
 		/// <summary>
 		/// Deserialization constructor, needed for the exception to cross serialization boundaries.
 		/// </summary>
-		protected MemorizationException(SerializationInfo info, StreamingContext context) : base(info, context)
+		protected MemorizationException(System.Runtime.Serialization.SerializationInfo info, StreamingContext context) : base(info, context)
 		{
 		}
 	}

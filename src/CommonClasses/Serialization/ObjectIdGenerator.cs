@@ -48,7 +48,7 @@ namespace Special.CommonClasses.Serialization
 
 		public bool ContainsID(int id)
 		{
-			return id <= LastID;
+			return id > 0 && id <= LastID;
 		}
 	}
 }

@@ -140,7 +140,17 @@ namespace Special.CommonClasses.Serialization
 		{
 			// The as cast returns null rather than throwing for a non-matching item.
 			get {return List[index] as ComponentSerializationData;}
-			set {List[index] = value;}
+			set
+			{
+				// The cache follows the replaced entry, as it does in Add and Remove.
+				ComponentSerializationData old = this[index];
+				List[index] = value;
+				if (usage == DataCollectionUsage.ForSerialization)
+				{
+					objectsCashe.Remove(old.Component);
+					objectsCashe.Add(value.Component, value);
+				}
+			}
 		}
 
 		/// <summary>

@@ -278,7 +278,7 @@ namespace Special.CommonClasses.Serialization
 				{
 					//якщо можна записати або IList, тоді беремо
 					if (property.GetGetMethod() != null &&
-						property.GetGetMethod().GetParameters().Length <= 1 &&
+						property.GetIndexParameters().Length == 0 &&
 						(IsIList(property.PropertyType) || IsICollection(property.PropertyType) || property.CanWrite))
 					{
 						try

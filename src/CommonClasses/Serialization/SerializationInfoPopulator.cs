@@ -106,8 +106,10 @@ namespace Special.CommonClasses.Serialization
 
 		public virtual void PopulateComponent (ComponentSerializationData data)
 		{
-			if (!TryToPopulateComponent(data)) {
-				StandartSetObjectData (data);
+			// A by-properties type is left by TryToPopulateComponent and gets its properties here;
+			// a recovering type was already populated there.
+			if (!TryToPopulateComponent(data) && IsSerializedByProperties (data.Component.GetType ())) {
+				SetObjectProperties (data);
 			}
 		}
 
@@ -246,9 +248,9 @@ namespace Special.CommonClasses.Serialization
 					if (typeInfo != null && !typeInfo.ShouldSerializeMember (entry.Name))
 						continue;
 					PropertyInfo propertyInfo = component.GetType ().GetProperty (entry.Name, BindingFlags.Instance | BindingFlags.Public);
-					// Read-only properties, and properties whose getter takes more than one
-					// parameter, are skipped.
-					if (propertyInfo == null || !propertyInfo.CanWrite || propertyInfo.GetGetMethod ().GetParameters ().Length > 1) continue;
+					// Read-only properties, and properties with more than one index parameter, are
+					// skipped.
+					if (propertyInfo == null || !propertyInfo.CanWrite || propertyInfo.GetIndexParameters ().Length > 1) continue;
 					try {
 						if (propertyInfo.PropertyType.IsEnum) {
 							propertyInfo.SetValue (component, Enum.ToObject(propertyInfo.PropertyType, entry.Value), null);
@@ -266,12 +268,11 @@ namespace Special.CommonClasses.Serialization
 
 		protected virtual void StandartSetObjectData (ComponentSerializationData data)
 		{
-			// A surrogate does not end the work. The ISerializable or field path below still runs
-			// after it.
+			// A surrogate ends the work, as it does when the data is gathered.
 			ISerializationSurrogate surrogate = serializationHost.GetProperSerializationSurrogate (data.Component);
 			if (surrogate != null) 
 				DeserializeBySurrogate (surrogate, data);
-			if (typeof (ISerializable).IsInstanceOfType (data.Component)) {
+			else if (typeof (ISerializable).IsInstanceOfType (data.Component)) {
 				InCaseOfImplementsISerializable (data);
 			} else {
 				if (data.Component.GetType ().IsSerializable) {

@@ -123,8 +123,8 @@ namespace Special.CommonClasses.Serialization
 		}
 
 		/// <summary>
-		/// Lazily built set of listed names for key lookup. A duplicate name makes Hashtable.Add
-		/// throw, which the getter turns into a null result.
+		/// Lazily built set of listed names for key lookup. A repeated name counts once, and the
+		/// set is kept only once it is complete. Any other failure gives a null result.
 		/// </summary>
 		private Hashtable membersHash;
 		protected Hashtable MembersHash
@@ -135,9 +135,10 @@ namespace Special.CommonClasses.Serialization
 				{
 					if (membersHash == null)
 					{
-						membersHash = new Hashtable();
+						Hashtable hash = new Hashtable();
 						foreach(string member in membersList)
-							membersHash.Add(member, null);
+							hash[member] = null;
+						membersHash = hash;
 					}
 					return membersHash;
 				}
