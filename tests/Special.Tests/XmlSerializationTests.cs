@@ -64,6 +64,11 @@ namespace Special.Tests
 			XmlElement shared = (XmlElement) document.DocumentElement.SelectSingleNode("Component/Items/Component/CollectionElement_1_/Component");
 			Assert.Equal(shared.GetAttribute("ID"), ((XmlElement) references[0]).GetAttribute("RefID"));
 
+			// The iterator hands every record, enclosed ones too, to the operation.
+			CountingOperation counting = new CountingOperation();
+			new ComponentInfoIterator(Enclose(new ComponentInfoCollector(), NewBox()).ComponentInfos[0], counting).Iterate();
+			Assert.Equal(4, counting.Records);
+
 			Box box = (Box) NewPopulator().PopulateComponents(new XmlDocumentDeserializer().Deserialize(document));
 
 			Assert.Equal("box", box.Title);
@@ -72,6 +77,67 @@ namespace Special.Tests
 			Assert.Equal(2, box.Items.Count);
 			Assert.Equal("first", ((Item) box.Items[0]).Name);
 			Assert.Same(box.Main, box.Items[1]);
+		}
+
+		private class CountingOperation : ComponentInfoOperation
+		{
+			public int Records;
+
+			public override void DoOperation(ComponentInfo componentInfo, ComponentPath parentPath)
+			{
+				Records++;
+			}
+
+			public override void DoOperation(ObjectEntryInfo objectEntryInfo, ComponentPath entryPath)
+			{
+			}
+		}
+
+		public struct Spot
+		{
+			public int X { get; set; }
+			public int Y { get; set; }
+		}
+
+		public class Node
+		{
+			public string Name { get; set; }
+			public bool Open { get; set; }
+			public decimal Price { get; set; }
+			public Spot Place { get; set; }
+			public int[,] Grid { get; set; }
+			public Node Child { get; set; }
+			public Node Parent { get; set; }
+		}
+
+		[Fact]
+		public void XmlRoundTripKeepsCyclesStructsAndTypedValues()
+		{
+			Node root = new Node { Name = "root", Open = true, Price = 2.5m, Place = new Spot { X = 1, Y = 2 } };
+			root.Child = new Node { Name = "child", Parent = root };
+
+			Node copy = (Node) NewPopulator().PopulateComponents(new XmlDocumentDeserializer().Deserialize(
+				new XmlDocumentGenerator().GenerateXml(Enclose(new ComponentInfoCollector(), root))));
+
+			Assert.Equal("root", copy.Name);
+			Assert.True(copy.Open);
+			Assert.Equal(2.5m, copy.Price);
+			Assert.Equal(2, copy.Place.Y);
+			Assert.Equal("child", copy.Child.Name);
+			Assert.Same(copy, copy.Child.Parent);
+
+			// An in-memory graph keeps the shape of a multi-dimensional array.
+			Node grid = new Node { Grid = new int[,] { { 1, 2, 3 }, { 4, 5, 6 } } };
+			Assert.Equal(grid.Grid, ((Node) NewPopulator().PopulateComponents(Enclose(new ComponentInfoCollector(), grid))).Grid);
+
+			// Elements gathered by AdvancedInfoCollector are added back by AdvancedInfoPopulator.
+			SerializationHost host = new SerializationHost(ComponentSerializationType.ByProperties);
+			SerializationDataCollection gathered = new AdvancedInfoCollector(host).CollectObjectData(new ArrayList { 1, "a" });
+			ArrayList filled = new ArrayList();
+			SerializationDataCollection data = new SerializationDataCollection(DataCollectionUsage.ForDeserialization);
+			data.Add(new ComponentSerializationData(filled, gathered[0].SerializationInfo));
+			new AdvancedInfoPopulator(host).PopulateComponents(data);
+			Assert.Equal(new object[] { 1, "a" }, filled.ToArray());
 		}
 
 		[Fact]

@@ -188,7 +188,7 @@ namespace Special.CommonClasses.Serialization {
 		/// Turns a flat index, counted as foreach walks an array (the last index changing
 		/// fastest), into one index per dimension: 4 in a [2,3] array gives {1, 1}.
 		/// </summary>
-		protected static int[] GetIndices( Array array, long flatIndex ) {
+		protected internal static int[] GetIndices( Array array, long flatIndex ) {
 			int[] indices = new int[ array.Rank ];
 			for ( int dimension = array.Rank - 1; dimension >= 0; dimension -- ) {
 				indices[ dimension ] = (int) ( flatIndex % array.GetLength( dimension ) );

@@ -65,12 +65,12 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 				return;
 
 			int index = 0;
-			string name = "List";
+			string name = "CollectionElement";
 			foreach(object obj in collection)
 			{
-				// Entries are named List[0], List[1] and so on in enumeration order, each typed as
-				// object.
-				info.AddValue(name + "[" + index.ToString() + "]", obj, typeof(object));
+				// Entries are named CollectionElement_0_, CollectionElement_1_ and so on in
+				// enumeration order, each typed as object, as AdvancedInfoPopulator reads them.
+				info.AddValue(name + "_" + index.ToString() + "_", obj, typeof(object));
 				index++;
 			}
 		}
@@ -91,7 +91,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 				{
 					//якщо можна записати або IList, тоді беремо
 					if (property.GetGetMethod() != null &&
-						property.GetGetMethod().GetParameters().Length <= 1 &&
+						property.GetIndexParameters().Length == 0 &&
 						(property.CanWrite || 
 						IsIList(property.PropertyType) || IsICollection(property.PropertyType) ||
 						NeedCollectReadOnlyProperty(component, property)))

@@ -110,7 +110,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 			if (!entry.Name.StartsWith ("CollectionElement"))
 				return;
 			// Add and Contains must take exactly the recorded element type. Without Add the
-			// element is dropped, and if Add throws the exception is ignored.
+			// element is dropped, and if Add throws the exception is handled by the host.
 			MethodInfo addMethod = GetAddMethod (data.Component, entry.ObjectType);
 			MethodInfo containsMethod = GetContainsMethod (data.Component, entry.ObjectType);
 			if (addMethod == null)
@@ -123,7 +123,9 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 			if (!contains) {
 				try {
 					addMethod.Invoke (data.Component, new object[]{entry.Value});
-				} catch {}
+				} catch (Exception e) {
+					HandleException (e);
+				}
 			}
 		}
 
@@ -152,6 +154,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 		}
 		
 		protected Hashtable componentToSerializationData;
-		private Hashtable populatedComponents = new Hashtable ();
+		// Keyed by reference, so two equal boxed structs are each populated.
+		private Hashtable populatedComponents = new Hashtable (System.Collections.Generic.ReferenceEqualityComparer.Instance);
 	}	
 }

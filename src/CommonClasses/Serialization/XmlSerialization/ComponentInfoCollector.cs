@@ -267,7 +267,8 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 			if(component == null)
 				return true;
 			Type t = component.GetType();
-			if(t.IsPrimitive || t.IsEnum || t == typeof(string))
+			// decimal and DateTime are not queued by the info collector either, so they stay inline.
+			if(t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime))
 				return true;
 			return false;
 		}

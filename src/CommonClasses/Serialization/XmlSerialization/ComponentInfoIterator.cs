@@ -57,6 +57,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 					if(refEntry != null)
 						if(refEntry.ComponentInfo!= null)
 					{
+						operation.DoOperation(refEntry.ComponentInfo, new ComponentPath(currentRootPath));
 						Iterate(refEntry.ComponentInfo);
 					}
 				}

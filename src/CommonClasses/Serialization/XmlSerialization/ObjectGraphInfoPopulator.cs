@@ -28,6 +28,12 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 
 		protected Hashtable dataToReplacingData = new Hashtable();
 
+		/// <summary>
+		/// Records being built, each with the (info, name) pairs that refer back to it and wait
+		/// for its component.
+		/// </summary>
+		protected Hashtable pendingReferences = new Hashtable();
+
 		public ObjectGraphInfoPopulator():this(new SerializationHost(ComponentSerializationType.ByProperties))
 		{
 		}
@@ -125,6 +131,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 			{
 				return componentInfoToSerializationData[ci] as ComponentSerializationData;
 			}
+			pendingReferences[ci] = new ArrayList();
 			Type t = DefaultTypeProvider.Instance.GetType(ci.Type);
 			SerializationInfo info = new SerializationInfo(t, new FormatterConverter());
 			// Referenced components are built first, depth first, because their objects must be in
@@ -140,6 +147,13 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 				{
 					ReferenceEntryInfo reInfo = o as ReferenceEntryInfo;
 					ComponentInfo ciInfo = objectGraphInfo.GetComponentInfoById(reInfo.ID);
+					// A reference back to a record still being built (a cycle) is added once its
+					// component exists.
+					if(pendingReferences.ContainsKey(ciInfo))
+					{
+						((ArrayList)pendingReferences[ciInfo]).Add(new object[]{info, reInfo.Name});
+						continue;
+					}
 					object oInfo = UnwrapReference(ciInfo);
 					info.AddValue(reInfo.Name, oInfo, oInfo.GetType());
 				}
@@ -162,6 +176,11 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 			}
 			componentInfoToSerializationData[ci] = serializationData;
 			idToCreatedComponent[ci.ID] = serializationData;
+			foreach(object[] waiting in (ArrayList)pendingReferences[ci])
+			{
+				((SerializationInfo)waiting[0]).AddValue((string)waiting[1], component, component.GetType());
+			}
+			pendingReferences.Remove(ci);
 			// A read-only property cannot take the child built above. The child's data is replaced
 			// by the instance the new container already exposes, keeping the child's
 			// SerializationInfo for population.
@@ -185,14 +204,15 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 		}
 
 		/// <summary>
-		/// Elements are set in the order the entries were added, starting at index 0.
+		/// Elements are set in the order the entries were added, starting at index 0, the last
+		/// index changing fastest.
 		/// </summary>
 		protected virtual void PopulateArray(Array array, SerializationInfo info)
 		{
 			int i = 0;
 			foreach(SerializationEntry entry in info)
 			{
-				array.SetValue(entry.Value, i);
+				array.SetValue(entry.Value, DeserializerBase.GetIndices(array, i));
 				i++;
 			}
 		}

@@ -10,6 +10,8 @@ namespace Special.CommonClasses.Serialization.XmlSerialization {
 		protected XmlDocument		xmlDoc;
 		protected ComponentInfoCollection	components;
 		protected Hashtable	idToComponentInfo;
+		// A nested value-type component is written without an ID; it gets -1, -2 and so on here.
+		protected int		lastValueTypeID;
 
 		public XmlDocumentDeserializer() {
 		}
@@ -23,6 +25,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization {
 			this.xmlDoc = xmlDocument;
 			this.components = new ComponentInfoCollection();
 			idToComponentInfo = new Hashtable();
+			lastValueTypeID = 0;
 
 			foreach( XmlElement componentElement in xmlDoc.LastChild.ChildNodes ) {
 				GetComponentInfo( componentElement );
@@ -38,8 +41,10 @@ namespace Special.CommonClasses.Serialization.XmlSerialization {
 
 			if ( element.Name == "Component" ) {
 				XmlNode typeNode = element.Attributes.GetNamedItem("Type");
-				if ( typeNode != null && idNode != null ) {
-					componentInfo = new ComponentInfo( typeNode.Value, int.Parse( idNode.Value ) );
+				if ( typeNode != null ) {
+					componentInfo = new ComponentInfo( typeNode.Value, idNode != null ? int.Parse( idNode.Value ) : --lastValueTypeID );
+					// Known before its members are read, so a reference back to it (a cycle) finds it.
+					idToComponentInfo[ componentInfo.ID ] = componentInfo;
 					GetNestedInfos( componentInfo, element );
 				}
 			}
@@ -59,7 +64,8 @@ namespace Special.CommonClasses.Serialization.XmlSerialization {
 				}
 			}
 
-			if ( componentInfo != null ) {
+			// A reference names a record already read, which is not added a second time.
+			if ( componentInfo != null && element.Name != "Reference" ) {
 				idToComponentInfo[ componentInfo.ID ] = componentInfo;
 				components.Add( componentInfo );
 			}
@@ -116,6 +122,10 @@ namespace Special.CommonClasses.Serialization.XmlSerialization {
 			}
 			if ( type.IsEnum ) {
 				return Enum.Parse( type, data );
+			}
+			// Other primitives, decimal and DateTime are read back with the culture that wrote them.
+			if ( typeof( IConvertible ).IsAssignableFrom( type ) ) {
+				return Convert.ChangeType( data, type );
 			}
 
 			return data;
