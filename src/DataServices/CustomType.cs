@@ -17,8 +17,8 @@ namespace Special.DataServices
 		/// <summary>
 		/// Static variable containing regular expression object for validating type names.
 		/// </summary>
-		private static Regex typeNameRegex = new Regex( @"([\p{Ll}\p{Lu}\p{Lt}\p{Lo}]+[\p{Ll}\p{Lu}\p{Lt}\p{Lo}\p{Nd}\p{Pc}])+" +
-			@"(\.[\p{Ll}\p{Lu}\p{Lt}\p{Lo}]+[\p{Ll}\p{Lu}\p{Lt}\p{Lo}\p{Nd}\p{Pc}])*" );		
+		private static Regex typeNameRegex = new Regex( @"^[\p{Ll}\p{Lu}\p{Lt}\p{Lo}][\p{Ll}\p{Lu}\p{Lt}\p{Lo}\p{Nd}\p{Pc}]*" +
+			@"(\.[\p{Ll}\p{Lu}\p{Lt}\p{Lo}][\p{Ll}\p{Lu}\p{Lt}\p{Lo}\p{Nd}\p{Pc}]*)*$" );		
 
 
 		#endregion
@@ -31,8 +31,8 @@ namespace Special.DataServices
 		private CustomType		baseType;
 
 		/// <summary>
-		/// Cached on the first GetMembers call and never cleared. The Refresh methods do not reset
-		/// it.
+		/// Cached on the first GetMembers call that asks for public instance members, and cleared
+		/// by the Refresh methods.
 		/// </summary>
 		private MemberInfo[]	allMembers;
 		private FieldInfo[]		privateFields;
@@ -41,8 +41,7 @@ namespace Special.DataServices
 		private EventInfo[]		publicEvents;
 
 		/// <summary>
-		/// Per-name lookup caches. They are not cleared by the Refresh methods either, so a refresh
-		/// can leave stale entries here.
+		/// Per-name lookup caches, cleared by the Refresh methods.
 		/// </summary>
 		private Hashtable fieldsLookup		= new Hashtable( );
 		private Hashtable propertiesLookup	= new Hashtable( );
@@ -250,13 +249,12 @@ namespace Special.DataServices
 		/// can be passed by reference.
 		/// </summary>
 		/// 
-		/// <returns>This method return true always.</returns>
+		/// <returns>This method return false always.</returns>
 		/// 
 		protected override bool IsByRefImpl( )
 		{
-			// The type reports itself as by-reference. Framework code that treats by-ref types
-			// specially will handle it that way.
-			return true;
+			// A described type is a class, not a by-reference form of another type.
+			return false;
 		}
 
 		/// <summary>
@@ -372,14 +370,20 @@ namespace Special.DataServices
 		/// 
 		public override Type UnderlyingSystemType
 		{
-			// Reports the CLR class that implements this CustomType, not the type being described.
-			get { return this.GetType( ); }
+			// The described type is its own system type, so two custom types are equal only when
+			// they are the same object.
+			get { return this; }
 		}
 
 		public override MemberInfo[] GetMembers( BindingFlags bindingAttr )
 		{
-			// The result from the first call is cached whatever bindingAttr that call used. Every
-			// later call gets that same array.
+			// As with each kind of member, only public instance members are given, and only that
+			// result is cached.
+			if( ( bindingAttr | BindingFlags.Public | BindingFlags.Instance ) != bindingAttr )
+			{
+				return new MemberInfo[0];
+			}
+
 			if( allMembers == null )
 			{
 				ArrayList array = new ArrayList( );
@@ -387,6 +391,7 @@ namespace Special.DataServices
 				array.AddRange( GetFields( bindingAttr ) );
 				array.AddRange( GetProperties( bindingAttr ) );
 				array.AddRange( GetEvents( bindingAttr ) );
+				array.AddRange( GetMethods( bindingAttr ) );
 
 				allMembers = array.ToArray( typeof( MemberInfo ) ) as MemberInfo[];
 			}
@@ -396,12 +401,12 @@ namespace Special.DataServices
 
 		public override object[] GetCustomAttributes( Type attributeType, bool inherit )
 		{
-			// null, not an empty array. Callers that iterate the result must check for null first.
-			return null;
+			// An empty array: these types carry no attributes.
+			return new Attribute[0];
 		}
 		public override object[] GetCustomAttributes( bool inherit )
 		{
-			return null;
+			return new Attribute[0];
 		}
 		public override bool IsDefined( Type attributeType, bool inherit )
 		{
@@ -411,6 +416,8 @@ namespace Special.DataServices
 		protected virtual void RefreshPrivateFields( )
 		{
 			privateFields = CreatePrivateFields( );
+			fieldsLookup.Clear( );
+			allMembers = null;
 		}
 		public override FieldInfo[] GetFields( BindingFlags bindingAttr )
 		{
@@ -465,6 +472,8 @@ namespace Special.DataServices
 		protected virtual void RefreshPublicProperties( )
 		{
 			publicProperties = CreatePublicProperties( );
+			propertiesLookup.Clear( );
+			allMembers = null;
 		}
 		public override PropertyInfo[] GetProperties( BindingFlags bindingAttr )
 		{
@@ -511,8 +520,8 @@ namespace Special.DataServices
 
 		public override ConstructorInfo[] GetConstructors( BindingFlags bindingAttr )
 		{
-			// null, not an empty array. These types have no constructors.
-			return null;
+			// An empty array. These types have no constructors.
+			return new ConstructorInfo[0];
 		}
 		protected override ConstructorInfo GetConstructorImpl( BindingFlags bindingAttr, Binder binder, CallingConventions callConvention, Type[] types, ParameterModifier[] modifiers )
 		{
@@ -522,6 +531,7 @@ namespace Special.DataServices
 		protected virtual void RefreshPublicMethods( )
 		{
 			publicMethods = CreatePublicMethods( );
+			allMembers = null;
 		}
 		public override MethodInfo[] GetMethods( BindingFlags bindingAttr )
 		{

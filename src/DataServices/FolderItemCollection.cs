@@ -119,20 +119,27 @@ namespace Special.DataServices
 				throw new ArgumentException(String.Format("{0} [name = '{1}']", folderContainsItemWithTheSameName, folderItem.Name), "folderItem.Name");
 			}
 			SuppressChangedEvent();
-			OnAdding(folderItem);
-			// A unique item is first taken out of its previous folder, so it is never listed in
-			// two folders at once. An item whose Folder is already this one was moved by its
-			// Folder setter, which has taken it out.
-			if (folderItem is IUniqueFolderItem && ownerFolder != null)
+			// Changed is allowed again even when an Adding handler refuses the item.
+			try
 			{
-				IUniqueFolderItem uniqueItem = folderItem as IUniqueFolderItem;
-				if (uniqueItem.Folder != null && uniqueItem.Folder != ownerFolder)
+				OnAdding(folderItem);
+				// A unique item is first taken out of its previous folder, so it is never listed in
+				// two folders at once. An item whose Folder is already this one was moved by its
+				// Folder setter, which has taken it out.
+				if (folderItem is IUniqueFolderItem && ownerFolder != null)
 				{
-					uniqueItem.Folder.Items.Remove(folderItem);
+					IUniqueFolderItem uniqueItem = folderItem as IUniqueFolderItem;
+					if (uniqueItem.Folder != null && uniqueItem.Folder != ownerFolder)
+					{
+						uniqueItem.Folder.Items.Remove(folderItem);
+					}
 				}
+				base.OnInsert(index, value);
 			}
-			base.OnInsert(index, value);
-			AllowChangedEvent();
+			finally
+			{
+				AllowChangedEvent();
+			}
 		}
 		protected override void OnInsertComplete(int index, object value)
 		{
@@ -176,6 +183,19 @@ namespace Special.DataServices
 			folderItem.PriorityChanged -= new EventHandler(folderItem_PriorityChanged);
 			AllowChangedEvent();
 			OnChanged();
+		}
+
+		/// <summary>
+		/// Clear does not pass through OnRemove, so the items' handlers are detached here.
+		/// </summary>
+		protected override void OnClear()
+		{
+			foreach(IFolderItem folderItem in this)
+			{
+				folderItem.NameChanging -= new NameChangingEventHandler(folderItem_NameChanged);
+				folderItem.PriorityChanged -= new EventHandler(folderItem_PriorityChanged);
+			}
+			base.OnClear();
 		}
 
 		protected override void OnValidate(object value)

@@ -68,7 +68,8 @@ namespace Special.DataServices
 					attributesList.Add(attribute);
 				}
 			}
-			return attributesList.ToArray();
+			// Typed as attributeType, as the framework's attribute lookup casts it.
+			return (object[])attributesList.ToArray(attributeType);
 		}
 		public override bool IsDefined(Type attributeType, bool inherit)
 		{

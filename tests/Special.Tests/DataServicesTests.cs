@@ -149,6 +149,57 @@ namespace Special.Tests
 			context.RuntimeTypeProviders.Add(new ProvidedTypeProvider { Type = new ProvidedType { Properties = properties } }, typeof(Owner));
 			Assert.Same(size, TypeServices.GetProperty(owner, "Size", context));
 			Assert.Null(TypeServices.GetProperty(owner, "Size"));
+
+			// The framework's attribute lookup casts to an attribute array.
+			Attribute[] obsolete = new Attribute[] { new ObsoleteAttribute() };
+			Assert.Single(Attribute.GetCustomAttributes(new NestedPropertyInfo(typeof(Bag), typeof(int), "Count", obsolete), typeof(ObsoleteAttribute), false));
+			Assert.Single(Attribute.GetCustomAttributes(new NestedEventInfo(typeof(Bag), "Nested", obsolete), typeof(ObsoleteAttribute), false));
+		}
+
+		private class Shape : CustomType
+		{
+			public Shape(string name) : base(name, null, null)
+			{
+			}
+
+			protected override FieldInfo[] CreatePrivateFields()
+			{
+				return typeof(Child).GetFields();
+			}
+
+			protected override PropertyInfo[] CreatePublicProperties()
+			{
+				return typeof(Child).GetProperties();
+			}
+
+			protected override MethodInfo[] CreatePublicMethods()
+			{
+				return new MethodInfo[] { typeof(Child).GetMethod("ToString") };
+			}
+
+			public override Guid GUID
+			{
+				get { return Guid.Empty; }
+			}
+
+			public override object InvokeMember(string name, BindingFlags invokeAttr, Binder binder, object target, object[] args, ParameterModifier[] modifiers, CultureInfo culture, string[] namedParameters)
+			{
+				throw new NotSupportedException();
+			}
+		}
+
+		[Fact]
+		public void CustomTypesDescribeThemselves()
+		{
+			Shape circle = new Shape("Shapes.Circle");
+			Assert.False(circle.Equals(new Shape("Shapes.Square")));
+			Assert.Empty(circle.GetMembers(BindingFlags.Static));
+			Assert.Equal(3, circle.GetMembers(BindingFlags.Public | BindingFlags.Instance).Length);
+			Assert.True(CustomType.ValidateTypeName("A", false));
+			Assert.False(CustomType.ValidateTypeName("#Circle#", false));
+			Assert.Empty(circle.GetCustomAttributes(true));
+			Assert.Empty(circle.GetConstructors());
+			Assert.False(circle.IsByRef);
 		}
 
 		public class Child
@@ -184,6 +235,37 @@ namespace Special.Tests
 			Assert.Null(AccessingServices.GetObject(node, "Child.Value", true));
 			Assert.Throws<MissingMemberException>(() => accessor.GetObjectByPath());
 			Assert.Null(accessor.GetObjectByPath(true));
+
+			// A context's own parser is used when no parser is given.
+			BindingContext slashes = new BindingContext();
+			slashes.PathParser = new SlashParser();
+			node.Child = new Child { Value = 4 };
+			Assert.Equal(4, AccessingServices.GetObject(node, "Child/Value", slashes));
+			Assert.True(AccessingServices.SetObject(node, "Child/Text", "slash", slashes));
+			Assert.Equal("slash", node.Child.Text);
+
+			// A value-type owner along the path is written back.
+			Placed placed = new Placed();
+			Assert.True(AccessingServices.SetObject(placed, "Spot.X", 5));
+			Assert.Equal(5, placed.Spot.X);
+		}
+
+		private class SlashParser : PathParser
+		{
+			public override IPathWalker GetPathWalker(string path)
+			{
+				return new DottedPathWalker(path.Replace('/', '.'));
+			}
+		}
+
+		public struct Point
+		{
+			public int X;
+		}
+
+		public class Placed
+		{
+			public Point Spot { get; set; }
 		}
 
 		public class Side
@@ -265,6 +347,12 @@ namespace Special.Tests
 			parent.Dispose();
 			parent.Child.Value = 10;
 			Assert.Equal(9, target.Value);
+
+			int disposed = 0;
+			Binding watched = new Binding(new Side(), "Value", new Side(), "Value", null, SyncDirection.Both, CopyDirection.FirstToSecond, false);
+			watched.Disposed += delegate { disposed++; };
+			watched.Dispose();
+			Assert.Equal(1, disposed);
 
 			Assert.Throws<BindingException>(() => new Binding(new OddSide(), "Value", new Side(), "Value", null, SyncDirection.Both, CopyDirection.FirstToSecond, false));
 		}

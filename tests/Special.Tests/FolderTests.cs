@@ -40,6 +40,12 @@ namespace Special.Tests
 			y.Items.Add(other);
 			Assert.Throws<ArgumentException>(() => other.Name = "leaf");
 			Assert.Equal("other", other.Name);
+
+			// Clear lets go of the items: a former item is no longer vetoed by the folder.
+			y.Items.Clear();
+			y.Items.Add(new Leaf("taken"));
+			other.Name = "taken";
+			Assert.Equal("taken", other.Name);
 			Assert.Throws<ArgumentException>(() => new Leaf("a[b"));
 
 			Folder folder = new Folder("f");

@@ -123,14 +123,15 @@ namespace Special.DataServices.Accessing
             return GetObject( source, path, pathParser, context, false );
         }
 
+        // No parser is passed with a context, so GetPathWalker takes the context's own parser.
         public static object GetObject(object source, string path, BindingContext context, bool suppressExceptions)
         {
-            return GetObject( source, path, PathParser.DefaultPathParser, context, suppressExceptions );
+            return GetObject( source, path, null, context, suppressExceptions );
         }
 
         public static object GetObject(object source, string path, BindingContext context)
         {
-            return GetObject( source, path, PathParser.DefaultPathParser, context, false );
+            return GetObject( source, path, null, context, false );
         }
 
         public static object GetObject(object source, string path, PathParser pathParser)
@@ -164,6 +165,8 @@ namespace Special.DataServices.Accessing
                 object t = target;
                 object tp = null;
                 string pathElementCopy = string.Empty;
+                // Each owner along the path with the element taken from it.
+                ArrayList owners = new ArrayList();
                 foreach(string pathElement in pathWalker)
                 {
                     if(t == null)
@@ -182,6 +185,7 @@ namespace Special.DataServices.Accessing
                     // old value of the last member, not its owner.
                     tp = t;
                     pathElementCopy = pathElement;
+                    owners.Add( new object[] { t, pathElement } );
 
                     if(TypeServices.ContainsProperty( t, pathElement, context ))
                     {
@@ -226,6 +230,20 @@ namespace Special.DataServices.Accessing
                         throw new MissingMemberException( string.Format( "object contain no member named '{0}'.", pathElementCopy ) );
                     }
                 }
+                // An owner that is a value type was changed as a boxed copy, so it is stored back
+                // into its own owner, up to the first reference type.
+                for(int i = owners.Count - 1; i > 0 && ((object[])owners[i])[0] is ValueType; i--)
+                {
+                    object[] owner = (object[])owners[i - 1];
+                    if(TypeServices.ContainsProperty( owner[0], (string)owner[1], context ))
+                    {
+                        SetProperty( owner[0], (string)owner[1], ((object[])owners[i])[0], context );
+                    }
+                    else
+                    {
+                        SetField( owner[0], (string)owner[1], ((object[])owners[i])[0], context );
+                    }
+                }
                 // A return of true only means the assignment ran. A converting or ignoring setter
                 // can still leave a different value behind.
                 return true;
@@ -250,12 +268,12 @@ namespace Special.DataServices.Accessing
 
         public static bool SetObject(object target, string path, object value, BindingContext context, bool suppressExceptions)
         {
-            return SetObject( target, path, value, PathParser.DefaultPathParser, context, suppressExceptions );
+            return SetObject( target, path, value, null, context, suppressExceptions );
         }
 
         public static bool SetObject(object target, string path, object value, BindingContext context)
         {
-            return SetObject( target, path, value, PathParser.DefaultPathParser, context, false );
+            return SetObject( target, path, value, null, context, false );
         }
 
         public static bool SetObject(object target, string path, object value, PathParser pathParser)

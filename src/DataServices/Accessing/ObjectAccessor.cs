@@ -18,10 +18,9 @@ namespace Special.DataServices.Accessing
 
         public ObjectAccessor(object sourceObject, string path, PathParser pathParser, BindingContext context)
         {
-            // A null parser is replaced with the default when the object is built. The context's
-            // own parser is therefore never consulted, because AccessingServices only falls back
-            // to it when the parser it receives is null.
-            if(pathParser == null)
+            // A null parser is replaced with the default when the object is built, unless a
+            // context is given: AccessingServices then falls back to the context's own parser.
+            if(pathParser == null && context == null)
             {
                 this.pathParser = PathParser.DefaultPathParser;
             }

@@ -299,21 +299,33 @@ namespace Special.DataServices.Binding
         private void OnFirstChanged(object sender, System.EventArgs e)
         {
             firstAgent.Unsubscribe();
-            if(!CopyFirstToSecond())
+            try
             {
-                CopySecondToFirst();
+                if(!CopyFirstToSecond())
+                {
+                    CopySecondToFirst();
+                }
             }
-            firstAgent.Subscribe();
+            finally
+            {
+                firstAgent.Subscribe();
+            }
         }
 
         private void OnSecondChanged(object sender, System.EventArgs e)
         {
             secondAgent.Unsubscribe();
-            if(!CopySecondToFirst())
+            try
             {
-                CopyFirstToSecond();
+                if(!CopySecondToFirst())
+                {
+                    CopyFirstToSecond();
+                }
             }
-            secondAgent.Subscribe();
+            finally
+            {
+                secondAgent.Subscribe();
+            }
         }
 
         private void OnSourceOrTargetDisposed(object sender, System.EventArgs e)
@@ -342,6 +354,10 @@ namespace Special.DataServices.Binding
         public void Dispose()
         {
             Unbind();
+            if(onDisposed != null)
+            {
+                onDisposed( this, EventArgs.Empty );
+            }
         }
 
         ~Binding()
