@@ -262,8 +262,8 @@ namespace Special.Mathematics {
 			if (currentReoderingRowIndex != i) {
 				coeffsMatrix.Modifier.SwapRows(currentReoderingRowIndex, i);
 				double constant = constantColumn[currentReoderingRowIndex];
-				((IVector)constantColumn)[currentReoderingRowIndex] = constantColumn[i];
-				((IVector)constantColumn)[i] = constant;
+				constantColumn[currentReoderingRowIndex] = constantColumn[i];
+				constantColumn[i] = constant;
 			}
 
 			if (++currentReoderingRowIndex == coeffsMatrix.Height - 1) {
@@ -303,8 +303,8 @@ namespace Special.Mathematics {
 			if (subtrahendRowIndex != i) {
 				coeffsMatrix.Modifier.SwapRows(subtrahendRowIndex, i);
 				double constant = constantColumn[subtrahendRowIndex];
-				((IVector)constantColumn)[subtrahendRowIndex] = constantColumn[i];
-				((IVector)constantColumn)[i] = constant;
+				constantColumn[subtrahendRowIndex] = constantColumn[i];
+				constantColumn[i] = constant;
 			}
 
 			// This throws and leaves currentPass as it is, so Buzy stays true until the stepper's
@@ -316,7 +316,7 @@ namespace Special.Mathematics {
 			if (subtrahendRow[subtrahendRowIndex] != 1.0) {
 				mult = 1.0 / subtrahendRow[subtrahendRowIndex];
 				subtrahendRow.Modifier.Multiply(mult);
-				((IVector)constantColumn)[subtrahendRowIndex] *= mult;
+				constantColumn[subtrahendRowIndex] *= mult;
 			}
 
 			IRow minuendRow = coeffsMatrix.Rows[minuendRowIndex];
@@ -324,8 +324,8 @@ namespace Special.Mathematics {
 				mult = 1.0 / minuendRow[subtrahendRowIndex];
 				minuendRow.Modifier.Multiply(mult);
 				minuendRow.Modifier.Substract(subtrahendRow);
-				((IVector)constantColumn)[minuendRowIndex] *= mult;
-				((IVector)constantColumn)[minuendRowIndex] -= constantColumn[subtrahendRowIndex];
+				constantColumn[minuendRowIndex] *= mult;
+				constantColumn[minuendRowIndex] -= constantColumn[subtrahendRowIndex];
 			}
                     
 			// The direct pass takes n(n-1)/2 steps. For n = 3 the pairs are (0,1), (0,2) and
@@ -355,7 +355,7 @@ namespace Special.Mathematics {
 			}
 			double value = numerator / denominator;
 
-			((IVector)values)[reversePassRowIndex] = value;
+			values[reversePassRowIndex] = value;
 			if (--reversePassRowIndex == -1) {
 				OnEvaluationComplete();
 			}

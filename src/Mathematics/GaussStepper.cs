@@ -75,10 +75,9 @@ namespace Special.Mathematics {
 			get {
 				int n = gaussSolver.CoeffsMatrix.Height;
 				int reodering = n - 1;
-				int reversePass = n * (n - 1) / 2;
-				int directPass = n;
-				int value = reodering + reversePass + directPass;
-				return value;
+				int directPass = n * (n - 1) / 2;
+				int reversePass = n;
+				return reodering + directPass + reversePass;
 			}
 		}
 

@@ -10,9 +10,6 @@ namespace Special.Mathematics
 
 		bool ReadOnly{get;}
 
-		/// <summary>
-		/// The modifier type is named IVertorModifier, as declared in IVectorModifier.cs.
-		/// </summary>
 		IVertorModifier Modifier{get;}
 	}
 }

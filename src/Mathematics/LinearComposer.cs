@@ -187,7 +187,7 @@ namespace Special.Mathematics
 				}
 				set
 				{
-					((IVector)this.composition.ConstantColumn)[this.currentProviderIndex] = value;
+					this.composition.ConstantColumn[this.currentProviderIndex] = value;
 				}
 			}
 
