@@ -90,7 +90,7 @@ namespace Special.CommonClasses {
             string paramName,
             System.Exception innerException
         ) : base(
-            CommonServices.Resources.GetString("The parameter cannot be an empty string or null."),
+            CommonServices.Resources.GetString(DefaultMessage),
             paramName, 
             innerException
         ) {
@@ -111,7 +111,7 @@ namespace Special.CommonClasses {
         /// </returns>
         public ArgumentEmptyStringException(
             string paramName
-        ) : base(CommonServices.Resources.GetString("The parameter cannot be an empty string or null."), paramName) {
+        ) : base(CommonServices.Resources.GetString(DefaultMessage), paramName) {
         }
 
         /// <summary>

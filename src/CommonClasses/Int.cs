@@ -24,14 +24,14 @@ namespace Special.CommonClasses
 		{
 			Int32 i = i1;
 			i1 = i2;
-			i2 = (Int32) i;
+			i2 = i;
 		}
 
 		public static void Swap(ref Int64 i1, ref Int64 i2)
 		{
 			Int64 i = i1;
 			i1 = i2;
-			i2 = (Int64) i;
+			i2 = i;
 		}
 
 		/// <summary>

@@ -132,14 +132,14 @@ namespace Special.CommonClasses
 				{
 					TimeCounter counter = new TimeCounter();
 			
-					Int32 capacity;
+					Int32 loop;
 
 					// EmptyMethod test
 					counter.Start();
 
-					for (capacity = 0; capacity < this.testLoops; capacity++)
+					for (loop = 0; loop < this.testLoops; loop++)
 					{
-						emptyMethod.DynamicInvoke((System.Object[])null);
+						emptyMethod.DynamicInvoke(null);
 					}
 
 					counter.Stop();
@@ -151,9 +151,9 @@ namespace Special.CommonClasses
 					counter.Start();
 
 					// StaticEmptyMethod test
-					for (capacity = 0; capacity < this.testLoops; capacity++)
+					for (loop = 0; loop < this.testLoops; loop++)
 					{
-						staticEmptyMethod.DynamicInvoke((System.Object[])null);
+						staticEmptyMethod.DynamicInvoke(null);
 					}
 
 					counter.Stop();
@@ -167,9 +167,9 @@ namespace Special.CommonClasses
 						counter.Start();
 
 						// method test
-						for (capacity = 0; capacity < this.testLoops; capacity++)
+						for (loop = 0; loop < this.testLoops; loop++)
 						{
-							method.DynamicInvoke((System.Object[])null);
+							method.DynamicInvoke(null);
 						}
 
 						counter.Stop();
