@@ -55,7 +55,7 @@ namespace Special.CommonClasses.Serialization {
 
 			string idString = reader.ReadString();
 
-			if ( "Special.CommonClasses.Serialization.BinarySerializer v1.0".Equals( idString ) ) {
+			if ( BinarySerializer.IdentificationHeaderString.Equals( idString ) ) {
 				return true;
 			}
 
@@ -130,8 +130,7 @@ namespace Special.CommonClasses.Serialization {
 			TypeCode typeCode = TypeMembersTable.GetTypeCode( componentType );
 
 			object value = ReadMember( typeCode );
-			ComponentSerializationData data = new ComponentSerializationData( value );
-			return data;
+			return new ComponentSerializationData( value );
 		}
 
 		protected ComponentSerializationData ReadSingleObject( Type componentType, TypeMembersTable table ) {
@@ -141,8 +140,7 @@ namespace Special.CommonClasses.Serialization {
 			// create uninitialized object
 			object obj = CreateComponent( componentType, serializationInfo );
 
-			ComponentSerializationData data = new ComponentSerializationData( obj, serializationInfo );
-			return data;
+			return new ComponentSerializationData( obj, serializationInfo );
 		}
 
 		protected ArraySerializationData ReadObjectsArray() {
@@ -158,8 +156,7 @@ namespace Special.CommonClasses.Serialization {
 
 			// читаем lengthi
 			long totalLen = 1;
-			int i;
-			for ( i = 0; i < rank; i ++ ) {
+			for ( int i = 0; i < rank; i ++ ) {
 				lengths[ i ] = reader.ReadInt32();
 				totalLen *= lengths[ i ];
 			}
@@ -175,10 +172,9 @@ namespace Special.CommonClasses.Serialization {
 
 			// reading values
 			TypeCode componentTypeCode = TypeMembersTable.GetTypeCode( componentType );
-			long l;
-			for( l = 0; l < totalLen; l ++ ) {
+			for( long index = 0; index < totalLen; index ++ ) {
 				object value = ReadMember( componentTypeCode );
-				data.References.SetValue( value, GetIndices( data.References, l ) );
+				data.References.SetValue( value, GetIndices( data.References, index ) );
 			}
 
 			return data;
@@ -262,8 +258,8 @@ namespace Special.CommonClasses.Serialization {
 				try {
 					serializationInfo.AddValue( memberEntry.MemberName, value ); // add member to SerializationInfo table of current object
 				}
-				catch ( Exception e2 ) {
-					HandleException( e2 );
+				catch ( Exception e ) {
+					HandleException( e );
 				}
 			}
 

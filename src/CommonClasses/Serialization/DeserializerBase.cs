@@ -67,7 +67,7 @@ namespace Special.CommonClasses.Serialization {
 				throw new ArgumentNullException( "serializationStream" );
 			}
 
-			SerializationInfoPopulator	svc = new SerializationInfoPopulator( serializationHost );
+			SerializationInfoPopulator	populator = new SerializationInfoPopulator( serializationHost );
 
 			// data in presentation of DataSerializationInfo objects (SerializationSurrogate) :
 			SerializationDataCollection dataCollection = DeserializeData( serializationStream );
@@ -77,7 +77,7 @@ namespace Special.CommonClasses.Serialization {
 			}
 
 			// restoring objects from SerializationInfos
-			svc.PopulateComponents( dataCollection );
+			populator.PopulateComponents( dataCollection );
 
 			// we should get our rootComponent at the first position in the List
 			return dataCollection[ 0 ].Component;
@@ -103,7 +103,7 @@ namespace Special.CommonClasses.Serialization {
 
 		protected object CreateType( Type componentType, SerializationInfo serializationInfo ) {
 			// first -- resolve type name
-			string typeFullName = serializationInfo.GetString( "name" );
+			string typeFullName = serializationInfo.GetString( BinaryFormatter.typeMemberName_Name );
             return Type.GetType( typeFullName );
 		}
 
@@ -130,7 +130,7 @@ namespace Special.CommonClasses.Serialization {
 
 		protected object StandartCreateComponent( Type componentType, SerializationInfo serializationInfo ) {
 			try {
-				return FormatterServices.GetUninitializedObject( componentType );;
+				return FormatterServices.GetUninitializedObject( componentType );
 
 			}
 			catch ( Exception ){
@@ -162,8 +162,7 @@ namespace Special.CommonClasses.Serialization {
 		}
 
 		protected object UnwrapObjectReference( BinaryFormatter.ObjectReference objRef ) {
-			object realObject = ObjectFromId( objRef.Id );
-			return realObject;
+			return ObjectFromId( objRef.Id );
 		}
 
 		protected void UnwrapArray( ArraySerializationData data ) {
@@ -177,8 +176,8 @@ namespace Special.CommonClasses.Serialization {
 				try {
 					data.Array.SetValue( unwrapedValue, GetIndices( data.Array, i ) );
 				}
-				catch ( Exception e2 ) {
-					HandleException( e2 );
+				catch ( Exception e ) {
+					HandleException( e );
 				}
 				i++;
 			}

@@ -92,8 +92,7 @@ namespace Special.CommonClasses.Serialization
 				throw new NotSupportedException(string.Format("Format not supported for file {0}.", path));
 			}
 
-			FileResource result = resources[resourceName];
-			return result;
+			return resources[resourceName];
 		}
 		public Resource GetResource(string resourceName, ISerializationProvider serializationProvider)
 		{

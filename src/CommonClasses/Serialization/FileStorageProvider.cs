@@ -13,8 +13,7 @@ namespace Special.CommonClasses.Serialization
 		protected string CutPrefix(string storageReferenceName)
 		{
 			int pos = storageReferenceName.IndexOf(FileDataStorage.Prefix) + FileDataStorage.Prefix.Length;
-			string result = storageReferenceName.Substring(pos, storageReferenceName.Length - pos);
-			return result;
+			return storageReferenceName.Substring(pos, storageReferenceName.Length - pos);
 		}
 		public bool CanParseReference(string storageReferenceName)
 		{

@@ -134,8 +134,8 @@ namespace Special.CommonClasses.Serialization
 				return null;
 			// The selector that supplied the surrogate is discarded here.
 			// GetProperSurrogateSelector returns it instead.
-			ISerializationSurrogate result = surrogateSelector.GetSurrogate(component.GetType(), Context, out ISurrogateSelector s);
-			return result;
+			ISurrogateSelector selector;
+			return surrogateSelector.GetSurrogate(component.GetType(), Context, out selector);
 		}
 
 		public virtual ISurrogateSelector GetProperSurrogateSelector(object component)

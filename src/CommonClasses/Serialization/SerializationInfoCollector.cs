@@ -375,15 +375,15 @@ namespace Special.CommonClasses.Serialization
 		{
 			if (component == null)
 				throw new ArgumentNullException("component");
-			info.AddValue("target", component.Target);
-			info.AddValue("method", component.Method.Name);
+			info.AddValue(BinaryFormatter.delegateMemberName_Target, component.Target);
+			info.AddValue(BinaryFormatter.delegateMemberName_Method, component.Method.Name);
 		}
 
 		public virtual void SerializeType(Type component, SerializationInfo info, StreamingContext context)
 		{
 			if (component == null)
 				throw new ArgumentNullException("component");
-			info.AddValue("name", component.AssemblyQualifiedName);
+			info.AddValue(BinaryFormatter.typeMemberName_Name, component.AssemblyQualifiedName);
 		}
 
 		//метод для Surrogate-об'єкта
@@ -415,7 +415,7 @@ namespace Special.CommonClasses.Serialization
 			// stay in info.
 			try
 			{
-				surrogate.GetObjectData(component, (System.Runtime.Serialization.SerializationInfo)info, context);
+				surrogate.GetObjectData(component, info, context);
 			}
 			catch(Exception e)
 			{
@@ -448,7 +448,7 @@ namespace Special.CommonClasses.Serialization
 		{
 			try
 			{
-				(component as ISerializable).GetObjectData((System.Runtime.Serialization.SerializationInfo)info, context);
+				(component as ISerializable).GetObjectData(info, context);
 			}
 			catch(Exception e)
 			{

@@ -148,8 +148,8 @@ namespace Special.CommonClasses.Serialization
 		{
 			if (!(data.Component is Delegate))
 				throw new ArgumentException ("data.Component must be a delegate");
-			Object target = data.SerializationInfo.GetValue ("target", typeof (Object));
-			string method = data.SerializationInfo.GetValue ("method", typeof (Object)) as string;
+			Object target = data.SerializationInfo.GetValue (BinaryFormatter.delegateMemberName_Target, typeof (Object));
+			string method = data.SerializationInfo.GetValue (BinaryFormatter.delegateMemberName_Method, typeof (Object)) as string;
 			// Runs the (object, string) constructor of Delegate on the existing instance to bind
 			// its target and method name.
 			delegateDeserializationCtor.Invoke (data.Component, new Object[]{target, method});
@@ -285,7 +285,7 @@ namespace Special.CommonClasses.Serialization
 
 		protected virtual void DeserializeBySurrogate (ISerializationSurrogate surrogate, ComponentSerializationData data)
 		{
-			surrogate.SetObjectData (data.Component, (SerializationInfo)data.SerializationInfo, Context, serializationHost.GetProperSurrogateSelector (data.Component));
+			surrogate.SetObjectData (data.Component, data.SerializationInfo, Context, serializationHost.GetProperSurrogateSelector (data.Component));
 		}
 
 		protected virtual void InCaseOfSerializable (ComponentSerializationData data)

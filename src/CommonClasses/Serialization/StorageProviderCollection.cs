@@ -16,17 +16,17 @@ namespace Special.CommonClasses.Serialization
 				return typeof(IStorageProvider);
 			}
 		}
-		public int Add(IStorageProvider nameParser)
+		public int Add(IStorageProvider storageProvider)
 		{
-			return List.Add(nameParser);
+			return List.Add(storageProvider);
 		}
-		public bool Contains(IStorageProvider nameParser)
+		public bool Contains(IStorageProvider storageProvider)
 		{
-			return List.Contains(nameParser);
+			return List.Contains(storageProvider);
 		}
-		public void Remove(IStorageProvider nameParser)
+		public void Remove(IStorageProvider storageProvider)
 		{
-			List.Remove(nameParser);
+			List.Remove(storageProvider);
 		}
 		/// <summary>
 		/// Providers are asked in list order, and the first one that accepts the name is returned,
