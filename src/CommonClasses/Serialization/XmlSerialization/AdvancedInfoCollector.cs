@@ -50,7 +50,6 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 			if (component == null)
 				return;
 
-			Type componentType = component.GetType();
 			// Lists and collections write only their elements, not their own properties.
 			if (component is IList || component is ICollection)
 				CollectListElements(component, info, context);

@@ -173,8 +173,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 			// reference by ID.
 			if(IsPrimitive(entry))
 			{
-				ValueEntryInfo o = new ValueEntryInfo(name, entry);
-				componentInfo.Entries.Add(o);
+				componentInfo.Entries.Add(new ValueEntryInfo(name, entry));
 				return;
 			}
 			ObjectReference objectReference = new ObjectReference(idGenerator.GetID(entry));
@@ -234,13 +233,13 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 
 		protected virtual void TryToEnclose(ComponentInfo ownerInfo, string innerName, ReferenceEntryInfo innerInfo)
 		{
-			ComponentInfo oInfo = sourceGraphInfo.GetComponentInfoById(innerInfo.Value.ID);
-			if(GetCanEnclose(ownerInfo, innerName, oInfo))
+			ComponentInfo nestedInfo = sourceGraphInfo.GetComponentInfoById(innerInfo.Value.ID);
+			if(GetCanEnclose(ownerInfo, innerName, nestedInfo))
 			{
 				// The reference now carries the nested record, and the iterator follows this link.
-				innerInfo.ComponentInfo = oInfo;
-				idToComponentInfo[oInfo.ID] = oInfo;
-				EncloseEntries(oInfo);
+				innerInfo.ComponentInfo = nestedInfo;
+				idToComponentInfo[nestedInfo.ID] = nestedInfo;
+				EncloseEntries(nestedInfo);
 			}
 		}
 

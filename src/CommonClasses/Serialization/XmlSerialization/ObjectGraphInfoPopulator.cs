@@ -100,11 +100,9 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 		public virtual SerializationDataCollection ConvertToSerializationData(ObjectGraphInfo objectGraphInfo)
 		{
 			SerializationDataCollection data = new SerializationDataCollection(DataCollectionUsage.ForDeserialization);
-			ComponentSerializationData sd;
 			foreach(ComponentInfo ci in objectGraphInfo.ComponentInfos)
 			{
-				sd = GetComponentData(ci);
-				data.Add(sd);
+				data.Add(GetComponentData(ci));
 			}
 			// A replacement is known only once its container is built, which can be after the
 			// child's record was added, so substitution runs as a second pass.
@@ -154,8 +152,8 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 						((ArrayList)pendingReferences[ciInfo]).Add(new object[]{info, reInfo.Name});
 						continue;
 					}
-					object oInfo = UnwrapReference(ciInfo);
-					info.AddValue(reInfo.Name, oInfo, oInfo.GetType());
+					object referencedComponent = UnwrapReference(ciInfo);
+					info.AddValue(reInfo.Name, referencedComponent, referencedComponent.GetType());
 				}
 			}
 			object component = null;
@@ -234,8 +232,7 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 
 		protected virtual object UnwrapReference(ComponentInfo ci)
 		{
-			ComponentSerializationData serializationData = GetComponentData(ci);
-			return serializationData.Component;
+			return GetComponentData(ci).Component;
 		}
 
 		public event CreationEventHandler Creating;
@@ -254,23 +251,22 @@ namespace Special.CommonClasses.Serialization.XmlSerialization
 				{
 					string[] ctorArgNames = cInfo.CtorArgNames;
 					object[] ctorArgValues = new object[ctorArgTypes.Length];
-					bool ok = false;
+					bool failed = false;
 					// If any argument cannot be read, the constructor route is abandoned and
 					// creation falls through to the Creating event.
 					for(int i=0; i<ctorArgNames.Length; i++)
 					{
 						try
 						{
-							object value = info.GetValue(ctorArgNames[i], ctorArgTypes[i]);
-							ctorArgValues[i] = value;
+							ctorArgValues[i] = info.GetValue(ctorArgNames[i], ctorArgTypes[i]);
 						}
 						catch
 						{
-							ok = true;
+							failed = true;
 							break;
 						}
 					}
-					if(!ok)
+					if(!failed)
 					{
 						return ctor.Invoke(ctorArgValues);
 					}

@@ -114,11 +114,9 @@ namespace Special.CommonClasses.Serialization.XmlSerialization {
 		}
 
 		protected virtual string GetTypeName( string fullTypeName ) {
-			string tName = fullTypeName;
-
-			string[] typeFullName = tName.Split( new char[] {',' } );
-			string typeName = typeFullName[ 0 ].Trim();
-			string assemblyName = typeFullName[ 1 ].Trim();
+			string[] typeNameParts = fullTypeName.Split( new char[] {',' } );
+			string typeName = typeNameParts[ 0 ].Trim();
+			string assemblyName = typeNameParts[ 1 ].Trim();
 
 			// check the presence in typesMap
 			if ( TypesMap.ContainsKey( typeName ) ) {
