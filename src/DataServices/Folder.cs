@@ -67,7 +67,7 @@ namespace Special.DataServices
 		{
 			// An empty path adds directly here; a null path goes on to FolderPath, which rejects
 			// it as an incorrect path.
-			if (path == String.Empty || path == "")
+			if (path == String.Empty)
 			{
 				Items.Add(item);
 				return;
@@ -87,7 +87,7 @@ namespace Special.DataServices
 		/// <param name="createNotExistedFolders">If set to true the not existed folders in <paramref name="path"/> are created.</param>
 		public void Add(string path, IFolderItem item, bool createNotExistedFolders)
 		{
-			if (path == String.Empty || path == "")
+			if (path == String.Empty)
 			{
 				Items.Add(item);
 				return;

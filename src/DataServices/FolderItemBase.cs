@@ -21,8 +21,8 @@ namespace Special.DataServices
         public FolderItemBase(string name)
         {
             // The parameterless constructor passes null, so null must be a name that
-            // FolderPath.IsItemNameLegal accepts. The true argument is presumed to ask for an
-            // exception on an illegal name.
+            // FolderPath.IsItemNameLegal accepts. The true argument asks for an exception on an
+            // illegal name.
             FolderPath.IsItemNameLegal( name, true );
 
             this.name = name;

@@ -163,7 +163,7 @@ namespace Special.DataServices
 			
 			// Subscribed only after a successful insert and removed in OnRemoveComplete, so a
 			// rename is vetoed only by the folder holding the item.
-			folderItem.NameChanging += new NameChangingEventHandler(folderItem_NameChanged);
+			folderItem.NameChanging += new NameChangingEventHandler(folderItem_NameChanging);
 			folderItem.PriorityChanged += new EventHandler(folderItem_PriorityChanged);
 		}
 		protected override void OnRemove(int index, object value)
@@ -179,7 +179,7 @@ namespace Special.DataServices
 			
 			base.OnRemoveComplete(index, value);
 			
-			folderItem.NameChanging -= new NameChangingEventHandler(folderItem_NameChanged);
+			folderItem.NameChanging -= new NameChangingEventHandler(folderItem_NameChanging);
 			folderItem.PriorityChanged -= new EventHandler(folderItem_PriorityChanged);
 			AllowChangedEvent();
 			OnChanged();
@@ -192,7 +192,7 @@ namespace Special.DataServices
 		{
 			foreach(IFolderItem folderItem in this)
 			{
-				folderItem.NameChanging -= new NameChangingEventHandler(folderItem_NameChanged);
+				folderItem.NameChanging -= new NameChangingEventHandler(folderItem_NameChanging);
 				folderItem.PriorityChanged -= new EventHandler(folderItem_PriorityChanged);
 			}
 			base.OnClear();
@@ -265,7 +265,7 @@ namespace Special.DataServices
 			}
 		}
 
-		private void folderItem_NameChanged(IFolderItem sender, string name, CancelEventArgs e)
+		private void folderItem_NameChanging(IFolderItem sender, string name, CancelEventArgs e)
 		{
 			if (CheckIdentialNames(sender, name))
 			{

@@ -58,8 +58,7 @@ namespace Special.DataServices
 				return null;
 			}
 			// For "[a][b]" this returns "b".
-			string result = pathNodes[pathNodes.Count - 1].Value;
-			return result;
+			return pathNodes[pathNodes.Count - 1].Value;
 		}
 
 		protected static IFolderItem GetItem(Folder root, string path, bool createNotExistedFolders)

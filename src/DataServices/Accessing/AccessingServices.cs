@@ -153,7 +153,7 @@ namespace Special.DataServices.Accessing
 
         /// <summary>
         /// Walks down to the owner of the last path element and then assigns that member. For
-        /// "A.B.C", tp ends as source.A.B, and C is set on it. Unlike GetObject, an element that
+        /// "A.B.C", parent ends as source.A.B, and C is set on it. Unlike GetObject, an element that
         /// matches no member is treated as a failure.
         /// </summary>
         public static bool SetObject(object target, string path, object value, PathParser pathParser, BindingContext context, bool suppressExceptions)
@@ -163,7 +163,7 @@ namespace Special.DataServices.Accessing
             try
             {
                 object t = target;
-                object tp = null;
+                object parent = null;
                 string pathElementCopy = string.Empty;
                 // Each owner along the path with the element taken from it.
                 ArrayList owners = new ArrayList();
@@ -183,7 +183,7 @@ namespace Special.DataServices.Accessing
 
                     // Keeps the parent and the element name, because after the loop t holds the
                     // old value of the last member, not its owner.
-                    tp = t;
+                    parent = t;
                     pathElementCopy = pathElement;
                     owners.Add( new object[] { t, pathElement } );
 
@@ -211,13 +211,13 @@ namespace Special.DataServices.Accessing
                 }
 
                 // Property takes precedence over field here as well, matching the read path.
-                if(TypeServices.ContainsProperty( tp, pathElementCopy, context ))
+                if(TypeServices.ContainsProperty( parent, pathElementCopy, context ))
                 {
-                    SetProperty( tp, pathElementCopy, value, context );
+                    SetProperty( parent, pathElementCopy, value, context );
                 }
-                else if(TypeServices.ContainsField( tp, pathElementCopy, context ))
+                else if(TypeServices.ContainsField( parent, pathElementCopy, context ))
                 {
-                    SetField( tp, pathElementCopy, value, context );
+                    SetField( parent, pathElementCopy, value, context );
                 }
                 else
                 {
