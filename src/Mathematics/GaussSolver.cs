@@ -367,7 +367,7 @@ namespace Special.Mathematics {
 		/// </summary>
 		protected void OnEvaluationComplete() {
 			currentPass = EvaluationPass.AllDone;
-			currentStepper.OnEvaluatioCompleteInternal();
+			currentStepper.OnEvaluationCompleteInternal();
 		}
 
 		protected void OnMatrixIsSingular() {

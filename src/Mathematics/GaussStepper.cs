@@ -31,7 +31,7 @@ namespace Special.Mathematics {
 			}
 		}
 
-		internal void OnEvaluatioCompleteInternal() {
+		internal void OnEvaluationCompleteInternal() {
 			OnDone();
 		}
 
