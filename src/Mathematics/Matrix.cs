@@ -289,7 +289,7 @@ namespace Special.Mathematics
 			/// </summary>
 			void IVertorModifier.Add(IVector vector)
 			{
-				AssertGivenVertor(vector);
+				AssertGivenVector(vector);
 
 				for (int capacity = ((IVector) this).Count, i = 0; i < capacity; i++)
 				{
@@ -299,7 +299,7 @@ namespace Special.Mathematics
 
 			void IVertorModifier.Substract(IVector vector)
 			{
-				AssertGivenVertor(vector);
+				AssertGivenVector(vector);
 
 				for (int capacity = ((IVector) this).Count, i = 0; i < capacity; i++)
 				{
@@ -318,7 +318,7 @@ namespace Special.Mathematics
 				}
 			}
 
-			private void AssertGivenVertor(IVector vector)
+			private void AssertGivenVector(IVector vector)
 			{
 				if (vector == null) throw new ArgumentNullException("vector");
 				if (vector.Count != ((IVector) this).Count) throw new ArgumentException("current row width not equal to given vector width", "vector");
