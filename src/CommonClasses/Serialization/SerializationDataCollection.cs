@@ -24,7 +24,7 @@ namespace Special.CommonClasses.Serialization
 		/// The cache exists only for ForSerialization. Otherwise it stays null, and lookups scan
 		/// the list instead.
 		/// </summary>
-		private Hashtable objectsCashe;
+		private Hashtable objectsCache;
 		
 		/// <summary>
 		/// Initializes a new instance of this class
@@ -36,7 +36,7 @@ namespace Special.CommonClasses.Serialization
 			// The cache maps each component to its data. Add and Remove keep it in step with the
 			// list.
 			if (usage == DataCollectionUsage.ForSerialization)
-				objectsCashe = new Hashtable();
+				objectsCache = new Hashtable();
 		}
 
 		/// <summary>
@@ -66,7 +66,7 @@ namespace Special.CommonClasses.Serialization
 			// Hashtable.Add throws for a null or repeated component. So in serialization mode each
 			// component can have only one entry.
 			if (usage == DataCollectionUsage.ForSerialization)
-				objectsCashe.Add(data.Component, data);
+				objectsCache.Add(data.Component, data);
 			return i;
 		}
 
@@ -80,7 +80,7 @@ namespace Special.CommonClasses.Serialization
 			// The component key is removed along with the list item, so Contains(object) and the
 			// indexer stop finding it.
 			if (usage == DataCollectionUsage.ForSerialization)
-				objectsCashe.Remove(data.Component);
+				objectsCache.Remove(data.Component);
 		}
 
 		/// <summary>
@@ -105,7 +105,7 @@ namespace Special.CommonClasses.Serialization
 			// Serialization mode uses the component's Equals and GetHashCode. Deserialization mode
 			// compares by reference in the indexer scan.
 			if (usage == DataCollectionUsage.ForSerialization)
-				return objectsCashe.Contains(component);
+				return objectsCache.Contains(component);
 			return this[component] != null;
 		}
 
@@ -147,8 +147,8 @@ namespace Special.CommonClasses.Serialization
 				List[index] = value;
 				if (usage == DataCollectionUsage.ForSerialization)
 				{
-					objectsCashe.Remove(old.Component);
-					objectsCashe.Add(value.Component, value);
+					objectsCache.Remove(old.Component);
+					objectsCache.Add(value.Component, value);
 				}
 			}
 		}
@@ -162,7 +162,7 @@ namespace Special.CommonClasses.Serialization
 			get
 			{
 				if (usage == DataCollectionUsage.ForSerialization)
-					return objectsCashe[component] as ComponentSerializationData;
+					return objectsCache[component] as ComponentSerializationData;
 				// This is a linear scan with reference comparison, and the first match wins.
 				foreach (ComponentSerializationData data in this)
 				{
