@@ -258,19 +258,27 @@ namespace Special.Mathematics {
 		/// the last row has nothing left to search.
 		/// </summary>
 		private void DoReoderingPassStep() {
-			int i = GetAppropriateRowIndex(currentReoderingRowIndex);
-			if (currentReoderingRowIndex != i) {
-				coeffsMatrix.Modifier.SwapRows(currentReoderingRowIndex, i);
-				double constant = constantColumn[currentReoderingRowIndex];
-				constantColumn[currentReoderingRowIndex] = constantColumn[i];
-				constantColumn[i] = constant;
-			}
+			SwapUpAppropriateRow(currentReoderingRowIndex);
 
 			if (++currentReoderingRowIndex == coeffsMatrix.Height - 1) {
 				currentPass = EvaluationPass.Direct;
 			}
 		}
 
+
+		/// <summary>
+		/// Swaps the row that GetAppropriateRowIndex picks for this column up into the row of the
+		/// same index, together with its constant.
+		/// </summary>
+		private void SwapUpAppropriateRow(int rowIndex) {
+			int i = GetAppropriateRowIndex(rowIndex);
+			if (rowIndex != i) {
+				coeffsMatrix.Modifier.SwapRows(rowIndex, i);
+				double constant = constantColumn[rowIndex];
+				constantColumn[rowIndex] = constantColumn[i];
+				constantColumn[i] = constant;
+			}
+		}
 
 		/// <summary>
 		/// When every candidate is zero, the row stays where it is, and the zero pivot is caught in
@@ -299,13 +307,7 @@ namespace Special.Mathematics {
 			IRow subtrahendRow = coeffsMatrix.Rows[subtrahendRowIndex];
 
 			// Elimination can leave a zero pivot: a lower row with a non-zero entry is swapped up.
-			int i = GetAppropriateRowIndex(subtrahendRowIndex);
-			if (subtrahendRowIndex != i) {
-				coeffsMatrix.Modifier.SwapRows(subtrahendRowIndex, i);
-				double constant = constantColumn[subtrahendRowIndex];
-				constantColumn[subtrahendRowIndex] = constantColumn[i];
-				constantColumn[i] = constant;
-			}
+			SwapUpAppropriateRow(subtrahendRowIndex);
 
 			// This throws and leaves currentPass as it is, so Buzy stays true until the stepper's
 			// Abort is called.
